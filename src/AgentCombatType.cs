@@ -1,0 +1,5 @@
+public enum AgentCombatType
+{
+    MELEE_COMBAT,
+    RANGED_COMBAT
+}

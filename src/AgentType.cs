@@ -1,0 +1,12 @@
+public enum AgentType
+{
+    ANCIENT_ARCHER,
+    ARCHER,
+    CATAPULT,
+    KNIGHT,
+    KNIGTS2H,
+    LADDER,
+    RAM,
+    SIEGE_TOWER,
+    SPEARMAN
+}

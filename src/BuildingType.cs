@@ -1,0 +1,21 @@
+public enum BuildingType
+{
+    BARRACK_MELLEE,
+    BARRACK_RANGED,
+    BUILDERS_GUILD,
+    CASTLE,
+    CHURCH,
+    FARM,
+    FARM_WHEAT,
+    FISH_HOUSE,
+    HUNTER_HUT,
+    MARKET,
+    MINING_GOLD,
+    MINING_STONE,
+    SAWMILL,
+    SIEGE_WORKSHOP,
+    STONE_WALL,
+    TAVERN,
+    WINDMILL,
+    WOOD_WALL
+}

@@ -1,0 +1,46 @@
+using UnityEngine;
+
+public class DamageData
+{
+    AliveObject m_attacker;
+    DamageDataSO m_damageDataSO;
+    float m_damage;
+    float m_modifier = 1f;
+    Vector3 m_direction;
+    Vector3 m_position;
+    bool m_haveDirection;
+
+    public DamageData(AliveObject attacker, DamageDataSO damageDataSO)
+    {
+        m_attacker = attacker;
+        m_damageDataSO = damageDataSO;
+    }
+
+    public DamageData(float damage)
+    {
+        m_damage = damage;
+    }
+
+    public AliveObject attacker { get { return m_attacker; } }
+    public float damage { get { return (m_damageDataSO != null ? m_damageDataSO.damage : m_damage) * m_modifier; } }
+    public float pushBackForce { get { return m_damageDataSO != null ? m_damageDataSO.pushBackForce * m_modifier : 0f; } }
+    public Vector3 direction { get { return m_direction; } }
+    public Vector3 position { get { return m_position; } }
+    public bool haveDirection { get { return m_haveDirection; } }
+
+    public void SetDamageDirrection(Vector3 direction)
+    {
+        m_direction = direction;
+        m_haveDirection = true;
+    }
+
+    public void SetDamageModifier(float modifier)
+    {
+        m_modifier = modifier;
+    }
+
+    public void SetPosition(Vector3 position)
+    {
+        m_position = position;
+    }
+}

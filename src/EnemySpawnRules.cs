@@ -1,0 +1,7 @@
+[System.Serializable]
+public class EnemySpawnRules
+{
+    public AgentType type;
+    public float dangerCost;
+    public float minWaveDanger;
+}

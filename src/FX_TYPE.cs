@@ -1,0 +1,5 @@
+public enum FX_TYPE
+{
+    ANCIENT_ARCHER_APPEAR,
+    CATAPULT_HIT
+}

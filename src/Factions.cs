@@ -1,0 +1,5 @@
+public enum Factions
+{
+    ORCS,
+    PLAYER
+}

@@ -1,0 +1,5 @@
+public enum GameGraphType
+{
+    GROUND,
+    TERRAIN_GRAPH
+}

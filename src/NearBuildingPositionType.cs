@@ -1,0 +1,7 @@
+public enum NearBuildingPositionType
+{
+    LADDER,
+    RAM,
+    SIEGE_TOWER,
+    AGENT
+}

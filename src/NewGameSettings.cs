@@ -1,0 +1,4 @@
+public class NewGameSettings
+{
+    public static GameSettings s_currentGameSettings = new GameSettings();
+}

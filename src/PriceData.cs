@@ -1,0 +1,7 @@
+[System.Serializable]
+public class PriceData
+{
+    public float gold;
+    public float stone;
+    public float wood;
+}

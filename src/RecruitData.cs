@@ -1,0 +1,5 @@
+[System.Serializable]
+public class RecruitData
+{
+    public AgentType type;
+}

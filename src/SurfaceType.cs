@@ -1,0 +1,5 @@
+public enum SurfaceType
+{
+    GROUND,
+    WALL
+}

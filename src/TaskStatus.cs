@@ -1,0 +1,6 @@
+public enum TaskStatus
+{
+    NOT_COMPLETED,
+    COMPLETED,
+    FAILED
+}

@@ -1,0 +1,10 @@
+public class TutorialCombat : TutorialStage
+{
+    public static bool STARTED;
+
+    public override void Begin()
+    {
+        base.Begin();
+        STARTED = true;
+    }
+}

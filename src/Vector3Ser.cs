@@ -1,0 +1,7 @@
+[System.Serializable]
+public class Vector3Ser
+{
+    public float x;
+    public float y;
+    public float z;
+}
