@@ -2,11 +2,13 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Starts the game as the host would: builds the scene and runs frames at a fixed step.
+/// Starts the game as the host would: builds the scene and runs frames at a fixed step through
+/// one day, its night and the next daybreak.
 /// </summary>
 public static class Program
 {
     const float FRAME_TIME = 0.05f;
+    const float MAX_TIME = 400f;
 
     public static int Main()
     {
@@ -15,9 +17,16 @@ public static class Program
             ", " + scene.crowdManager.prototypeList.Count + " crowd prototypes");
         Console.WriteLine("Town: " + scene.castle.name + " with " + scene.walls.Count + " wall segments around it");
 
-        float endTime = 10f;
-        while (Time.time < endTime)
+        bool nightSeen = false;
+        float dayAgainTime = -1f;
+        while (Time.time < MAX_TIME && (dayAgainTime < 0f || Time.time < dayAgainTime + 5f))
+        {
             Engine.Step(FRAME_TIME);
+            if (!SunAndMoon.instance.isDay)
+                nightSeen = true;
+            else if (nightSeen && dayAgainTime < 0f)
+                dayAgainTime = Time.time;
+        }
 
         Console.WriteLine("Ran " + Time.frameCount + " frames, " + Time.time.ToString("0.0") + " s, " + Engine.exceptions.Count + " errors");
         return Engine.exceptions.Count == 0 ? 0 : 1;

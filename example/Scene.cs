@@ -8,7 +8,7 @@ using GPUInstancer.CrowdAnimations;
 /// Builds in code what a scene file would hold in the editor: a walled town on a flat terrain,
 /// with the game's managers, its grids and its map cells.
 /// </summary>
-public class Scene
+public partial class Scene
 {
     public const int MAP_SIZE = 96;
     public const float CELL_SIZE = 16f;
@@ -24,6 +24,7 @@ public class Scene
     public BaseBuilding castle;
     public List<MapCell> cells = new List<MapCell>();
     public List<BaseWallSegment> walls = new List<BaseWallSegment>();
+    public List<CharacterWallPosition> wallPositions = new List<CharacterWallPosition>();
     public List<GameObject> inactive = new List<GameObject>();
 
     /// <summary>
@@ -69,6 +70,10 @@ public class Scene
         scene.Activate();
         scene.BuildTown();
         scene.Activate();
+        scene.BuildAnimals(); scene.Activate();
+        scene.BuildCombat();
+        scene.BuildWaves();
+        scene.Activate();
         return scene;
     }
 
@@ -100,7 +105,7 @@ public class Scene
             crowdManager.prototypeList.Add(CrowdPrototype(type.ToString()));
 
         BuildCells();
-        game = Add<Game>(Make("Game", Vector3.zero), "m_dayTime", 20f);
+        game = Add<Game>(Make("Game", Vector3.zero), "m_dayTime", 15f);
     }
 
     /// <summary>
@@ -168,8 +173,30 @@ public class Scene
                 Vector3 center = side * WALL_HALF_SIZE + rotation * new Vector3(i * 8f, 0f, 0f);
                 BaseWallSegment wall = Building<BaseWallSegment>("Wall " + index++, BuildingType.STONE_WALL, center, new Vector3(9f, 3f, 1f), 150f, rotation);
                 walls.Add(wall);
+                WallPositions(wall);
             }
         }
+    }
+
+    /// <summary>
+    /// Places on top of a wall, each joined to the one before it.
+    /// </summary>
+    void WallPositions(BaseWallSegment wall)
+    {
+        List<CharacterWallPosition> positions = new List<CharacterWallPosition>();
+        for (int i = -1; i <= 1; i++)
+        {
+            GameObject place = Make(wall.name + " top", wall.transform.TransformPoint(new Vector3(i * 3f, 3f, 0f)), wall.transform);
+            CharacterWallPosition position = Add<CharacterWallPosition>(place, "m_building", wall);
+            if (positions.Count > 0)
+            {
+                position.connections.Add(positions[positions.Count - 1]);
+                positions[positions.Count - 1].connections.Add(position);
+            }
+            positions.Add(position);
+        }
+        Set(wall, "m_onWallPositions", positions);
+        wallPositions.AddRange(positions);
     }
 
     /// <summary>

@@ -123,6 +123,7 @@ public class Agent : BaseAgent
 
     protected virtual void OnDestroy()
     {
+        Debug.Log(name + " is removed");
         Game.instance.RemoveAgent(this);
         ResetEnemyObject();
         ResetFormation();
@@ -330,7 +331,7 @@ public class Agent : BaseAgent
 
     public void SetEnemy(AliveObject enemy)
     {
-        if (enemy == m_enemy)
+        if (enemy == m_enemy || dead)
             return;
 
         ResetEnemyObject();
@@ -441,6 +442,7 @@ public class Agent : BaseAgent
     public void SaveAttackTime()
     {
         m_lastAttackTime = Time.time;
+        RemoveCondition(Conditions.ATTACK_TIME);
     }
 
     public void MeleeAttackAnim()

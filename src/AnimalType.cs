@@ -1,4 +1,6 @@
 public enum AnimalType
 {
-    NONE
+    DEER,
+    BOAR,
+    SHEEP
 }

@@ -63,9 +63,11 @@ public class BaseAIBehavior
         m_currentSchedule?.Exit(agent);
     }
 
+    /// <summary>
+    /// The exited schedule stays current, so the next think looks at the main interruptions first.
+    /// </summary>
     public void OnExit()
     {
-        m_currentSchedule = null;
         m_newScheduleSet = false;
     }
 

@@ -34,6 +34,11 @@ public class BaseBuilding : AliveObject
         m_cell = Map.instance.GetCell(position);
         Map.instance.AddBuilding(this);
         SetFootprintWalkable(false);
+        foreach (Agent agent in Game.instance.agents)
+        {
+            if (agent.position.y < position.y + 1f && IsPointInFootprint(agent.position))
+                agent.AddCondition(Conditions.NEED_MOVE_FROME_PLACED_BUILDING);
+        }
     }
 
     protected override void Die()
@@ -42,6 +47,8 @@ public class BaseBuilding : AliveObject
         Debug.Log(name + " is destroyed");
         Map.instance.RemoveBuilding(this);
         SetFootprintWalkable(true);
+        foreach (BaseBuilding building in Map.instance.GetBuildingsInRadius(position, radius * 2f, null))
+            building.SetFootprintWalkable(false);
     }
 
     /// <summary>
@@ -49,19 +56,23 @@ public class BaseBuilding : AliveObject
     /// </summary>
     void SetFootprintWalkable(bool walkable)
     {
-        AstarPath.active.AddWorkItem(() =>
+        foreach (int graphIndex in new int[] { 0, 2 })
         {
-            foreach (int graphIndex in new int[] { 0, 2 })
+            GridGraph graph = AstarPath.active.graphs[graphIndex];
+            float step = graph.nodeSize / 2f;
+            for (float x = -m_size.x / 2f; x <= m_size.x / 2f; x += step)
             {
-                GridGraph graph = AstarPath.active.graphs[graphIndex];
-                float step = graph.nodeSize / 2f;
-                for (float x = -m_size.x / 2f; x <= m_size.x / 2f; x += step)
-                {
-                    for (float z = -m_size.z / 2f; z <= m_size.z / 2f; z += step)
-                        graph.SetWalkable(position + transform.rotation * new Vector3(x, 0f, z), walkable);
-                }
+                for (float z = -m_size.z / 2f; z <= m_size.z / 2f; z += step)
+                    graph.SetWalkable(position + transform.rotation * new Vector3(x, 0f, z), walkable);
             }
-        });
+        }
+    }
+
+    public bool IsPointInFootprint(Vector3 point)
+    {
+        Vector3 delta = GetClosestPoint(point) - point;
+        delta.y = 0f;
+        return delta.magnitude < 0.01f;
     }
 
     /// <summary>

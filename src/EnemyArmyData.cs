@@ -1,10 +1,10 @@
 using UnityEngine;
-using Pathfinding;
 using System.Collections.Generic;
-using GPUInstancer;
-using GPUInstancer.CrowdAnimations;
 
+/// <summary>
+/// A fixed army: its lines of enemies, each with its type and count.
+/// </summary>
 public class EnemyArmyData : ScriptableObject
 {
-
+    public List<EnemyLineData> lines = new List<EnemyLineData>();
 }

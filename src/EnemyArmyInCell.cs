@@ -1,12 +1,10 @@
-using UnityEngine;
-using Pathfinding;
-using System.Collections.Generic;
-using GPUInstancer;
-using GPUInstancer.CrowdAnimations;
-
+/// <summary>
+/// An army that gathers in a map cell.
+/// </summary>
 public class EnemyArmyInCell : EnemyArmy
 {
     public EnemyArmyInCell(MapCell cell, float danger) : base(danger)
     {
+        m_position = cell.position;
     }
 }

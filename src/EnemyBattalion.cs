@@ -1,10 +1,14 @@
-using UnityEngine;
-using Pathfinding;
-using System.Collections.Generic;
-using GPUInstancer;
-using GPUInstancer.CrowdAnimations;
-
+/// <summary>
+/// The line settings shared by the squads of one enemy type.
+/// </summary>
 public class EnemyBattalion
 {
-    public EnemyLineData data { get { throw new System.NotImplementedException(); } }
+    EnemyLineData m_data;
+
+    public EnemyBattalion(EnemyLineData data)
+    {
+        m_data = data;
+    }
+
+    public EnemyLineData data { get { return m_data; } }
 }

@@ -1,12 +1,9 @@
 using UnityEngine;
-using Pathfinding;
-using System.Collections.Generic;
-using GPUInstancer;
-using GPUInstancer.CrowdAnimations;
 
 public class EnemyLineData : ScriptableObject
 {
-    public float distBetweenAgents;
-
     public AgentType enemyType;
+    public float distBetweenAgents = 1f;
+    public int agentsInLine = 4;
+    public int agentsCount = 4;
 }

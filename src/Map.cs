@@ -42,12 +42,12 @@ public class Map : MonoBehaviour
     }
 
     /// <summary>
-    /// Living buildings within the radius, closest first; with a filter, only the types it holds.
+    /// Living buildings within the radius, closest first; a filter that holds types keeps only those.
     /// </summary>
     public List<BaseBuilding> GetBuildingsInRadius(Vector3 position, float radius, Dictionary<BuildingType, bool> filter)
     {
         List<BaseBuilding> result = m_buildings.FindAll(x => !x.dead &&
-            (filter == null || (filter.TryGetValue(x.type, out bool use) && use)) &&
+            (filter == null || filter.Count == 0 || (filter.TryGetValue(x.type, out bool use) && use)) &&
             Vector3.Distance(x.position, position) - x.radius <= radius);
         result.Sort((a, b) => Vector3.Distance(a.position, position).CompareTo(Vector3.Distance(b.position, position)));
         return result;

@@ -38,9 +38,15 @@ public class Projectile : MonoBehaviour
             return;
 
         m_hit = true;
-        if (target != null && !target.dead)
+        bool ownSide = target is Agent ? ((Agent)target).faction == m_owner.faction : target is BaseBuilding && m_owner.faction == Factions.PLAYER;
+        if (target != null && !target.dead && !ownSide)
         {
             Debug.Log(name + " of " + m_owner.name + " hits " + target.name);
+            if (target is WildAnimal && m_owner is WorkerAgent)
+            {
+                target.AddCondition(Conditions.ANIMAL_DONT_DESTROY_AGENT);
+                m_owner.AddCondition(Conditions.HUNTER_NEED_GO_TO_SHOT_ANIMAL);
+            }
             target.TakeDamage(new DamageData(m_owner, m_damageDataSO));
         }
         Destroy(gameObject);

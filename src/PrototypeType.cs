@@ -1,4 +1,7 @@
 public enum PrototypeType
 {
-    PEON
+    PEON,
+    ORC,
+    ARCHER,
+    ANIMAL
 }

@@ -27,6 +27,7 @@ public class WildAnimal : BaseAgent
     public NavAI richAI { get => m_navAI; }
     public MapCell cell { get => m_spawner.cell; }
     public AnimalType animalType { get => m_animalType; }
+    public bool canSleep { get => m_canSleep; }
 
     bool m_needUpdate = true;
     bool m_needCheckPath = false;

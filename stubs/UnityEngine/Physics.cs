@@ -63,7 +63,7 @@ public class Rigidbody : Component
         }
         if (hit is null)
             foreach (var c in Engine.comps)
-                if (c is Collider col && col.enabled && Engine.Live(c) && !Within(c.transform, tr) && col.Contains(p) && !col.Contains(p0))
+                if (c is Collider col && col.enabled && Engine.Live(c) && !Within(c.transform, tr) && !col.Contains(p0) && Entered(col, p0, ref p))
                 {
                     var o = p0;
                     for (int i = 0; i < 20; i++) { var m = (o + p) / 2; if (col.Contains(m)) p = m; else o = m; }
@@ -76,6 +76,13 @@ public class Rigidbody : Component
         touching = true;
         var collision = new Collision { gameObject = hit, point = p };
         foreach (var c in gameObject.comps.ToArray()) if (c is not Transform) Engine.Send(c, "OnCollisionEnter", collision);
+    }
+
+    static bool Entered(Collider col, Vector3 from, ref Vector3 to)
+    {
+        int n = Mathf.CeilToInt((to - from).magnitude / 0.1f);
+        for (int i = 1; i <= n; i++) { var q = Vector3.Lerp(from, to, (float)i / n); if (col.Contains(q)) { to = q; return true; } }
+        return false;
     }
 
     static bool Within(Transform t, Transform root)

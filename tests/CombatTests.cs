@@ -1,0 +1,130 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class CombatTests
+{
+    public static void Run(float seconds, System.Func<bool> until = null)
+    {
+        float end = Time.time + seconds;
+        while (Time.time < end && (until == null || !until()))
+            Engine.Step(0.05f);
+    }
+
+    /// <summary>
+    /// The town without its archers and with the day held, so only the test's orcs act.
+    /// </summary>
+    public static Scene QuietScene()
+    {
+        Scene scene = Scene.Build();
+        Engine.SetField(scene.game, "m_autoChangeDayNight", false);
+        foreach (Agent archer in Game.instance.agents.ToArray())
+            Object.Destroy(archer.gameObject);
+        Engine.Step(0.05f);
+        return scene;
+    }
+
+    static List<Agent> Orcs(Scene scene, int count, Vector3 position)
+    {
+        scene.SpawnOrcs(count, position);
+        return Game.instance.GetAllEnemies();
+    }
+
+    [Fact]
+    public void OrcsBreakTheWallWhileArchersShootThem()
+    {
+        Scene scene = Scene.Build();
+        List<Agent> orcs = Orcs(scene, 4, new Vector3(0f, 0f, -30f));
+
+        Run(60f, () => scene.walls[4].dead);
+
+        Assert.True(scene.walls[4].dead);
+        Assert.Contains(orcs, x => x.health < x.maxHealth);
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Theory]
+    [InlineData(false, "Wall 1")]
+    [InlineData(true, "Hut")]
+    public void OrcPicksReachableBuildingElseTheWallOnItsPathToTheCastle(bool hutOutside, string expected)
+    {
+        Scene scene = QuietScene();
+        if (hutOutside)
+        {
+            scene.Building<BaseBuilding>("Hut", BuildingType.TAVERN, new Vector3(6f, 0f, 26f), new Vector3(3f, 3f, 3f), 100f);
+            scene.Activate();
+        }
+        Agent orc = Orcs(scene, 1, new Vector3(0f, 0f, 30f))[0];
+
+        Run(3f);
+
+        Assert.Equal(expected, orc.enemy.name);
+        Assert.True(orc.HaveCondition(Conditions.HAVE_ENEMY_BUILDING));
+    }
+
+    [Fact]
+    public void EachOrcClaimsItsOwnSpotAtTheWall()
+    {
+        Scene scene = QuietScene();
+        List<Agent> orcs = Orcs(scene, 3, new Vector3(0f, 0f, 30f));
+
+        Run(20f, () => orcs.TrueForAll(x => x.HaveCondition(Conditions.ENEMY_IN_ATTACK_RADIUS)));
+
+        HashSet<NearBuildingPosition> spots = new HashSet<NearBuildingPosition>();
+        foreach (Agent orc in orcs)
+        {
+            Assert.True(orc.nearBuildingPosition.HaveMainAgent());
+            Assert.True(spots.Add(orc.nearBuildingPosition));
+        }
+    }
+
+    [Fact]
+    public void BlowsFallOncePerAttackTime()
+    {
+        Scene scene = QuietScene();
+        Orcs(scene, 1, new Vector3(0f, 0f, 30f));
+        BaseBuilding wall = scene.walls[1];
+        List<float> blows = new List<float>();
+        float health = wall.health;
+
+        float end = Time.time + 25f;
+        while (Time.time < end)
+        {
+            Engine.Step(0.05f);
+            if (wall.health < health)
+            {
+                Assert.Equal(15f, health - wall.health);
+                blows.Add(Time.time);
+                health = wall.health;
+            }
+        }
+
+        Assert.True(blows.Count >= 5);
+        for (int i = 1; i < blows.Count; i++)
+            Assert.InRange(blows[i] - blows[i - 1], 1.5f, 2.5f);
+    }
+
+    [Fact]
+    public void DeadOrcBecomesRagdollAndIsRemovedWhileArcherGoesToValhalla()
+    {
+        Scene scene = Scene.Build();
+        Agent orc = Orcs(scene, 1, new Vector3(0f, 0f, 30f))[0];
+        Agent archer = Game.instance.agents.Find(x => x.faction == Factions.PLAYER);
+        Run(1f);
+
+        orc.TakeDamage(new DamageData(1000f));
+        archer.TakeDamage(new DamageData(1000f));
+        Run(1f);
+
+        Assert.True(GameObject.Find("Orc ragdoll(Clone)"));
+        Assert.True(orc);
+        Assert.DoesNotContain(archer, Game.instance.agents);
+
+        Run(5f);
+        Assert.False(orc);
+        Assert.False(archer);
+        Assert.DoesNotContain(orc, Game.instance.agents);
+        Assert.Empty(Engine.exceptions);
+    }
+}
