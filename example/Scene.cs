@@ -10,8 +10,8 @@ using GPUInstancer.CrowdAnimations;
 /// </summary>
 public partial class Scene
 {
-    public const int MAP_SIZE = 96;
-    public const float CELL_SIZE = 16f;
+    public const int MAP_SIZE = 120;
+    public const float CELL_SIZE = 24f;
     public const float WALL_HALF_SIZE = 12f;
 
     public Terrain terrain;
@@ -71,7 +71,10 @@ public partial class Scene
         scene.BuildTown();
         scene.Activate();
         scene.BuildAnimals(); scene.Activate();
+        scene.BuildWorkers();
         scene.BuildCombat();
+        scene.BuildCatapult();
+        scene.BuildSieges();
         scene.BuildWaves();
         scene.Activate();
         return scene;
@@ -168,35 +171,38 @@ public partial class Scene
         foreach (Vector3 side in new[] { Vector3.forward, Vector3.back, Vector3.right, Vector3.left })
         {
             Quaternion rotation = Quaternion.LookRotation(side);
+            CharacterWallPosition previous = null;
             for (int i = -1; i <= 1; i++)
             {
                 Vector3 center = side * WALL_HALF_SIZE + rotation * new Vector3(i * 8f, 0f, 0f);
                 BaseWallSegment wall = Building<BaseWallSegment>("Wall " + index++, BuildingType.STONE_WALL, center, new Vector3(9f, 3f, 1f), 150f, rotation);
                 walls.Add(wall);
-                WallPositions(wall);
+                previous = WallPositions(wall, previous);
             }
         }
     }
 
     /// <summary>
-    /// Places on top of a wall, each joined to the one before it.
+    /// Places on top of a wall, each joined to the one before it, along the side of the town.
     /// </summary>
-    void WallPositions(BaseWallSegment wall)
+    CharacterWallPosition WallPositions(BaseWallSegment wall, CharacterWallPosition previous)
     {
         List<CharacterWallPosition> positions = new List<CharacterWallPosition>();
         for (int i = -1; i <= 1; i++)
         {
             GameObject place = Make(wall.name + " top", wall.transform.TransformPoint(new Vector3(i * 3f, 3f, 0f)), wall.transform);
             CharacterWallPosition position = Add<CharacterWallPosition>(place, "m_building", wall);
-            if (positions.Count > 0)
+            if (previous != null)
             {
-                position.connections.Add(positions[positions.Count - 1]);
-                positions[positions.Count - 1].connections.Add(position);
+                position.connections.Add(previous);
+                previous.connections.Add(position);
             }
             positions.Add(position);
+            previous = position;
         }
         Set(wall, "m_onWallPositions", positions);
         wallPositions.AddRange(positions);
+        return previous;
     }
 
     /// <summary>
@@ -218,6 +224,14 @@ public partial class Scene
             {
                 GameObject spot = Make(name + " spot", go.transform.TransformPoint(new Vector3(x, 0f, z)), go.transform);
                 positions.Add(Add<NearBuildingPosition>(spot, "m_type", NearBuildingPositionType.AGENT));
+            }
+        }
+        if (typeof(T) == typeof(BaseWallSegment))
+        {
+            foreach (NearBuildingPositionType siegeType in new[] { NearBuildingPositionType.LADDER, NearBuildingPositionType.SIEGE_TOWER, NearBuildingPositionType.RAM })
+            {
+                GameObject spot = Make(name + " " + siegeType + " spot", go.transform.TransformPoint(new Vector3(0f, 0f, size.z / 2f + 1.5f)), go.transform);
+                positions.Add(Add<NearBuildingPosition>(spot, "m_type", siegeType));
             }
         }
         return Add<T>(go, "m_type", type, "m_size", size, "m_maxHealth", health, "m_nearBuildingPositions", positions);

@@ -40,7 +40,9 @@ public partial class Scene
         prefab.AddComponent<Seeker>().graphMask = 1;
         prefab.AddComponent<RVOController>();
         prefab.AddComponent<AgentAnimator>();
-        prefab.AddComponent<CapsuleCollider>();
+        CapsuleCollider collider = prefab.AddComponent<CapsuleCollider>();
+        collider.center = new Vector3(0f, 0.7f, 0f);
+        collider.size = new Vector3(1f, 1.4f, 1f);
         return Add<T>(prefab, "m_prototypeType", PrototypeType.ANIMAL, "m_animalType", type, "m_canSleep", canSleep, "m_ragdollPrefab", ragdoll);
     }
 }

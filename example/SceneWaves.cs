@@ -23,16 +23,18 @@ public partial class Scene
         foreach (GameObject prefab in enemyPrefabs)
         {
             AgentType type = prefab.GetComponent<Agent>().agentType;
-            enemyRules.Add(new EnemySpawnRules { type = type, dangerCost = type == AgentType.KNIGHT ? 10f : 5f, minWaveDanger = type == AgentType.KNIGHT ? 30f : 0f });
+            bool siege = prefab.GetComponent<SiegeBase>() != null;
+            enemyRules.Add(new EnemySpawnRules { type = type, dangerCost = siege ? 8f : type == AgentType.KNIGHT ? 10f : 4f, minWaveDanger = type == AgentType.SPEARMAN ? 0f : 30f });
             EnemyLineData line = ScriptableObject.CreateInstance<EnemyLineData>();
             line.enemyType = type;
+            line.agentsInLine = siege ? 1 : 4;
             lines.Add(line);
         }
 
         GameObject managerObject = Make("EnemyManager", Vector3.zero);
         GameObject direction = Make("EnemyDirection", Vector3.zero, managerObject.transform);
         GameObject helper = Make("EnemyDirectionHelper", Vector3.zero, managerObject.transform);
-        enemyManager = Add<EnemyManager>(managerObject, "m_enemyAgents", enemyPrefabs, "m_enemyRules", enemyRules, "m_linesData", lines,
+        enemyManager = Add<EnemyManager>(managerObject, "m_enemyAgents", enemyPrefabs, "m_baseWaveDanger", 120f, "m_waveDanger", 120f, "m_maxEnemies", 20, "m_enemyRules", enemyRules, "m_linesData", lines,
             "m_enemyDirrection", direction, "m_helperTransform", helper.transform,
             "m_hidenSiegeTowerAgent", HiddenSiegeAgent("Hidden tower agent", NearBuildingPositionType.SIEGE_TOWER),
             "m_hidenSiegeLadderAgent", HiddenSiegeAgent("Hidden ladder agent", NearBuildingPositionType.LADDER));

@@ -112,6 +112,8 @@ public class Agent : BaseAgent
         }
         if (m_combatType == AgentCombatType.RANGED_COMBAT)
             AddCondition(Conditions.RANGED_ATTACKER);
+        if (this is SiegeBase)
+            AddCondition(Conditions.SIEGE_CANT_MOVE);
 
         ChangeAIBehavior(new AgentBehavior());
     }
@@ -171,7 +173,7 @@ public class Agent : BaseAgent
 
     /// <summary>
     /// Living enemy agents in the agro radius, closest first. The closest one in attack radius
-    /// becomes the enemy.
+    /// becomes the enemy, unless the agent keeps to the building it attacks.
     /// </summary>
     void UpdateEnemies()
     {
@@ -184,7 +186,8 @@ public class Agent : BaseAgent
         if (m_enemies.Count > 0 && IsAgentInAttackRadius(m_enemies[0]))
         {
             AddCondition(Conditions.HAVE_ENEMIES_IN_ATTACK_RADIUS);
-            if (!(m_enemy is Agent) || EnemyDeadOrNull() || !IsAgentInAttackRadius(m_enemy))
+            bool keepBuilding = m_enemy is BaseBuilding && !NeedAgrToAttakingEnemyWhileAttackBuilding();
+            if (!keepBuilding && (!(m_enemy is Agent) || EnemyDeadOrNull() || !IsAgentInAttackRadius(m_enemy)))
                 SetEnemy(m_enemies[0]);
         }
         else
@@ -480,7 +483,7 @@ public class Agent : BaseAgent
         AddCondition(Conditions.ATTACK_ENDED);
     }
 
-    Vector3 arrowStartPosition { get { return position + Vector3.up * 1.5f + forward * 0.8f; } }
+    protected Vector3 arrowStartPosition { get { return position + Vector3.up * 1.5f + forward * 0.8f; } }
 
     /// <summary>
     /// The impulse that sends an arrow of unit mass at m_arrowSpeed over the ground to the target,
@@ -518,8 +521,9 @@ public class Agent : BaseAgent
             return;
 
         base.TakeDamage(damageData);
-        if (!dead && damageData.pushBackForce > 0f)
+        if (!dead && !m_isSiegeBase && damageData.pushBackForce > 0f)
         {
+            Debug.Log(name + " takes " + damageData.damage.ToString("0") + " damage and is thrown back");
             m_pushBackForce = damageData.direction * damageData.pushBackForce;
             AddCondition(Conditions.PUSHED_BACK);
             if (m_faction == Factions.PLAYER)
@@ -531,6 +535,8 @@ public class Agent : BaseAgent
     {
         Debug.Log(name + " dies");
         ResetEnemyObject();
+        if (this is SiegeBase)
+            ((SiegeBase)this).KillHelperAgents();
         base.Die();
     }
 

@@ -67,6 +67,7 @@ public class CharacterWallPosition : MonoBehaviour
 
         m_connections.Add(other);
         m_graphLinks.Add(other);
+        Debug.Log(name + " joins " + other.name);
         AstarPath.active.graphs[0].AddConnection(unitsGraphNode, other.unitsGraphNode);
     }
 

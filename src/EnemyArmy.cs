@@ -31,7 +31,8 @@ public class EnemyArmy
     }
 
     /// <summary>
-    /// Buys random enemies whose cost still fits the danger left, up to the enemies limit.
+    /// Buys random enemies whose cost still fits the danger left, up to the enemies limit; one siege
+    /// engine of a kind at most.
     /// </summary>
     public void Create(float offsetX, float offsetZ)
     {
@@ -49,6 +50,8 @@ public class EnemyArmy
             counts.TryGetValue(rule.type, out int count);
             counts[rule.type] = count + 1;
             danger -= rule.dangerCost;
+            if (IsSiege(rule.type))
+                rules.Remove(rule);
         }
 
         foreach (KeyValuePair<AgentType, int> typeCount in counts)

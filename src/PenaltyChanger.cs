@@ -1,10 +1,6 @@
-using UnityEngine;
-using Pathfinding;
-using System.Collections.Generic;
-using GPUInstancer;
-using GPUInstancer.CrowdAnimations;
-
+/// <summary>
+/// Placeholder for the path penalty settings a ladder carries; no member of it is used.
+/// </summary>
 public class PenaltyChanger
 {
-
 }

@@ -45,6 +45,7 @@ public class Projectile : MonoBehaviour
             if (target is WildAnimal && m_owner is WorkerAgent)
             {
                 target.AddCondition(Conditions.ANIMAL_DONT_DESTROY_AGENT);
+                m_owner.SetEnemy(target);
                 m_owner.AddCondition(Conditions.HUNTER_NEED_GO_TO_SHOT_ANIMAL);
             }
             target.TakeDamage(new DamageData(m_owner, m_damageDataSO));

@@ -23,6 +23,8 @@ public class SiegeApproachEnemyBuilding : ApproachEnemyBuilding
 
 		// ho is the agent set up by the base Enter, so this must come after base.Enter.
 		m_siege = (SiegeBase)ho;
+        m_nearBuildingPos = null;
+        UpdateNearBuildingPosNearTargetBuilding();
         
         m_fail = false;
         ho.needAutoRepath = true;
@@ -123,7 +125,15 @@ public class SiegeApproachEnemyBuilding : ApproachEnemyBuilding
         }
     }
 
+    /// <summary>
+    /// Keeps the position the siege drives to: the one the search found, else a free one of its
+    /// type around the target building.
+    /// </summary>
     void UpdateNearBuildingPosNearTargetBuilding()
     {
+        if (ho.nearBuildingPosition != null)
+            m_nearBuildingPos = ho.nearBuildingPosition;
+        else if (m_enemyBuilding != null && (m_nearBuildingPos == null || m_nearBuildingPos.HaveMainAgent()))
+            m_nearBuildingPos = m_enemyBuilding.nearBuildingPositionsManager.GetFreeNearBuildingPositions(ho.nearBuildingPositionType, ho.mainGraphType, ho.mainGraphNode, true);
     }
 }

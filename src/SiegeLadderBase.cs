@@ -188,8 +188,21 @@ public class SiegeLadderBase : SiegeBase
         DisableRVO();
     }
 
+    /// <summary>
+    /// The free spots of the wall next to the ladder's foot are taken, so no agent stands in its
+    /// way.
+    /// </summary>
     public void BlockNearBuildingPosition(Vector3 ladderPos)
     {
+        foreach (NearBuildingPosition nearBuildingPosition in ((BaseBuilding)enemy).nearBuildingPositionsManager.shuffledPositions)
+        {
+            if (nearBuildingPosition.free && Vector3.Distance(nearBuildingPosition.position, ladderPos) < 2f)
+            {
+                nearBuildingPosition.SetMainAgent(this, false);
+                m_blockedPositions.Add(nearBuildingPosition);
+            }
+        }
+        m_positionNearWallBlocked = true;
     }
     public void FreeBlockedPositionNearWall()
     {

@@ -1,15 +1,31 @@
 using UnityEngine;
-using Pathfinding;
-using System.Collections.Generic;
-using GPUInstancer;
-using GPUInstancer.CrowdAnimations;
 
+/// <summary>
+/// One tree of the forest; once chopped it lies where it fell.
+/// </summary>
+[System.Serializable]
 public class Tree2
 {
-    public Vector3 position { get { throw new System.NotImplementedException(); } }
+    [SerializeField]
+    Vector3 m_position;
 
-    public void Chop(Vector3 direction, bool flag)
+    bool m_chopped;
+
+    public Tree2(Vector3 position)
     {
-        throw new System.NotImplementedException();
+        m_position = position;
+    }
+
+    public Vector3 position { get { return m_position; } }
+    public bool chopped { get { return m_chopped; } }
+
+    public void Chop(Vector3 direction, bool fall)
+    {
+        if (m_chopped)
+            return;
+
+        m_chopped = true;
+        if (fall)
+            Debug.Log("Tree at " + m_position + " falls toward " + direction);
     }
 }

@@ -1,15 +1,22 @@
 using UnityEngine;
-using Pathfinding;
 using System.Collections.Generic;
-using GPUInstancer;
-using GPUInstancer.CrowdAnimations;
 
-public class TreesGenerator
+public class TreesGenerator : MonoBehaviour
 {
-    public static TreesGenerator instance { get { throw new System.NotImplementedException(); } }
+    static TreesGenerator s_instance;
 
-    public List<Tree2> GetTreesInRadius(Vector3 position, bool flag, float radius)
+    [SerializeField]
+    List<Tree2> m_trees = new List<Tree2>();
+
+    public static TreesGenerator instance { get { return s_instance; } }
+
+    void OnEnable()
     {
-        throw new System.NotImplementedException();
+        s_instance = this;
+    }
+
+    public List<Tree2> GetTreesInRadius(Vector3 position, bool includeChopped, float radius)
+    {
+        return m_trees.FindAll(x => (includeChopped || !x.chopped) && Vector3.Distance(x.position, position) <= radius);
     }
 }

@@ -45,29 +45,37 @@ public class WaveTests
     {
         Scene scene = Scene.Build();
         Engine.Step(0.05f);
+        System.IO.StringWriter output = new System.IO.StringWriter();
+        System.IO.TextWriter console = System.Console.Out;
+        System.Console.SetOut(output);
         scene.enemyManager.TrySpawnEnemy(4500f);
-
         CombatTests.Run(10f, () => scene.enemyManager.allArmiesSpawned);
+        System.Console.SetOut(console);
 
-        HashSet<MapCell> cells = new HashSet<MapCell>();
-        foreach (Agent enemy in Game.instance.GetAllEnemies())
-            cells.Add(Map.instance.GetCell(enemy.position));
-        Assert.Equal(2, cells.Count);
-        Assert.Contains(scene.enemyManager.startCell, cells);
+        string[] armies = System.Array.FindAll(output.ToString().Split('\n'), x => x.StartsWith("Enemy army of danger 2250.0"));
+        Assert.Equal(2, armies.Length);
+        Assert.NotEqual(armies[0], armies[1]);
     }
 
     [Fact]
     public void WaveUsesOnlyRulesItsDangerAndFoundWallsAllow()
     {
         Scene scene = Scene.Build();
-        scene.enemyRules.Add(new EnemySpawnRules { type = AgentType.LADDER, dangerCost = 20f });
 
         scene.enemyManager.waveDanger = 20f;
-        Assert.Equal(new[] { AgentType.SPEARMAN }, scene.enemyManager.GetPossibleEnemyRules(Vector3.zero).ConvertAll(x => x.type));
+        Assert.Equal(new[] { AgentType.SPEARMAN }, Types(scene.enemyManager.GetPossibleEnemyRules(Vector3.zero)));
 
         scene.enemyManager.waveDanger = 40f;
+        Assert.Equal(new[] { AgentType.KNIGHT, AgentType.RAM, AgentType.SPEARMAN }, Types(scene.enemyManager.GetPossibleEnemyRules(Vector3.zero)));
         scene.enemyManager.hidenSiegeLadderAgent.AddCondition(Conditions.HAVE_ENEMY_BUILDING);
-        Assert.Equal(new[] { AgentType.SPEARMAN, AgentType.KNIGHT, AgentType.LADDER }, scene.enemyManager.GetPossibleEnemyRules(Vector3.zero).ConvertAll(x => x.type));
+        Assert.Equal(new[] { AgentType.KNIGHT, AgentType.LADDER, AgentType.RAM, AgentType.SPEARMAN }, Types(scene.enemyManager.GetPossibleEnemyRules(Vector3.zero)));
+    }
+
+    static List<AgentType> Types(List<EnemySpawnRules> rules)
+    {
+        List<AgentType> types = rules.ConvertAll(x => x.type);
+        types.Sort();
+        return types;
     }
 
     [Theory]

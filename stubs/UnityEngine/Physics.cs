@@ -19,10 +19,13 @@ public class Collider : Component
 {
     public bool enabled { get; set; } = true;
     public Vector3 center, size = Vector3.one;
-    internal bool Contains(Vector3 p)
+    internal bool Contains(Vector3 p) => ClosestPoint(p) == p;
+    public Vector3 ClosestPoint(Vector3 p)
     {
         var l = transform.InverseTransformPoint(p) - center;
-        return Mathf.Abs(l.x) <= size.x / 2 && Mathf.Abs(l.y) <= size.y / 2 && Mathf.Abs(l.z) <= size.z / 2;
+        var h = size / 2;
+        var c = new Vector3(Mathf.Clamp(l.x, -h.x, h.x), Mathf.Clamp(l.y, -h.y, h.y), Mathf.Clamp(l.z, -h.z, h.z));
+        return c == l ? p : transform.TransformPoint(c + center);
     }
 }
 
