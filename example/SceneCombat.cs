@@ -35,7 +35,12 @@ public partial class Scene
         ragdoll.AddComponent<Rigidbody>();
         ragdoll.AddComponent<Ragdoll>();
 
-        Add<T>(prefab, "m_prototypeType", prototype, "m_ragdollPrefab", ragdoll);
+        Child(prefab, "agent_selection", Vector3.zero).SetActive(false);
+        Child(prefab, "audio_source", Vector3.zero).AddComponent<AudioSource>();
+        SimpleAudioEvent selectedSound = ScriptableObject.CreateInstance<SimpleAudioEvent>();
+        selectedSound.name = name + " selected";
+
+        Add<T>(prefab, "m_prototypeType", prototype, "m_ragdollPrefab", ragdoll, "m_onSelectedSFX", selectedSound);
         Set(prefab.GetComponent<T>(), fields);
         return prefab;
     }

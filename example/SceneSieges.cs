@@ -12,6 +12,7 @@ public partial class Scene
     public GameObject ladderPrefab;
     public GameObject towerPrefab;
     public GameObject ramPrefab;
+    public NotBuildedSiege unbuiltRam;
 
     public void BuildSieges()
     {
@@ -25,6 +26,11 @@ public partial class Scene
         towerPrefab = SiegePrefab<SiegeTower>("Siege tower", AgentType.SIEGE_TOWER, 4, 300f);
         ramPrefab = SiegePrefab<Ram>("Ram", AgentType.RAM, 4, 250f);
         enemyPrefabs.AddRange(new[] { ladderPrefab, towerPrefab, ramPrefab });
+
+        GameObject unbuilt = Make("Unbuilt ram", new Vector3(-8f, 0f, -1f));
+        Add<PriceHolder>(unbuilt, "m_price", new PriceData { gold = 40f, wood = 20f, stone = 5f });
+        unbuilt.AddComponent<SelectableObject>();
+        unbuiltRam = Add<NotBuildedSiege>(unbuilt, "m_type", SiegeType.RAM);
     }
 
     static GameObject Child(GameObject parent, string name, Vector3 localPosition)

@@ -6,8 +6,8 @@ public class AgentBehavior : BaseAIBehavior
     protected static readonly Conditions[] NONE = new Conditions[0];
     protected static readonly Conditions[] HURT = { Conditions.DEAD, Conditions.PUSHED_BACK };
     static readonly Conditions[] FIGHT = { Conditions.DEAD, Conditions.PUSHED_BACK, Conditions.HAVE_ENEMIES_IN_ATTACK_RADIUS };
-    static readonly Conditions[] ORDER = { Conditions.DEAD, Conditions.PUSHED_BACK, Conditions.ENEMY_BUILDING_CHANGED };
-    static readonly Conditions[] BUILDING = { Conditions.DEAD, Conditions.PUSHED_BACK, Conditions.ENEMY_BUILDING_CHANGED, Conditions.HAVE_ENEMIES_IN_ATTACK_RADIUS };
+    static readonly Conditions[] ORDER = { Conditions.DEAD, Conditions.PUSHED_BACK, Conditions.ENEMY_BUILDING_CHANGED, Conditions.HAVE_SIEGE_WICH_NEED_AGENT };
+    static readonly Conditions[] BUILDING = { Conditions.DEAD, Conditions.PUSHED_BACK, Conditions.ENEMY_BUILDING_CHANGED, Conditions.HAVE_SIEGE_WICH_NEED_AGENT, Conditions.HAVE_ENEMIES_IN_ATTACK_RADIUS };
     static readonly Conditions[] ANY_WORK = { Conditions.DEAD, Conditions.PUSHED_BACK, Conditions.HAVE_ENEMIES_IN_ATTACK_RADIUS,
         Conditions.COMBAT_ALLARMED, Conditions.HAVE_ENEMY_BUILDING, Conditions.CAN_SEARCH_FOR_CLOSEST_BUILDING, Conditions.ENEMY_BUILDING_CHANGED,
         Conditions.HAVE_SIEGE_WICH_NEED_AGENT, Conditions.NEED_MOVE_FROME_PLACED_BUILDING, Conditions.OUT_OF_STAND_POSITION,

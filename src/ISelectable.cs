@@ -1,9 +1,3 @@
-using UnityEngine;
-using Pathfinding;
-using System.Collections.Generic;
-using GPUInstancer;
-using GPUInstancer.CrowdAnimations;
-
 public interface ISelectable
 {
     void Deselect();

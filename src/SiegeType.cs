@@ -1,4 +1,6 @@
 public enum SiegeType
 {
-    NONE
+    LADDER,
+    SIEGE_TOWER,
+    RAM
 }

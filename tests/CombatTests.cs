@@ -117,6 +117,12 @@ public class CombatTests
         archer.TakeDamage(new DamageData(1000f));
         Run(1f);
 
+        Agent ancient = Object.Instantiate(Scene.AgentPrefab<Agent>("Ancient archer", PrototypeType.ARCHER, "m_agentType", AgentType.ANCIENT_ARCHER), Vector3.zero, Quaternion.identity).GetComponent<Agent>();
+        Run(0.5f);
+        ancient.TakeDamage(new DamageData(1000f));
+        Run(0.5f);
+        Assert.False(ancient);
+        Assert.True(GameObject.Find("ANCIENT_ARCHER_APPEAR"));
         Assert.True(GameObject.Find("Orc ragdoll(Clone)"));
         Assert.True(orc);
         Assert.DoesNotContain(archer, Game.instance.agents);
@@ -126,5 +132,37 @@ public class CombatTests
         Assert.False(archer);
         Assert.DoesNotContain(orc, Game.instance.agents);
         Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void PlayersOrderAndANewBuildingOverTheUnitDecideWhereItGoes()
+    {
+        Scene scene = QuietScene();
+        Agent orc = Orcs(scene, 1, new Vector3(0f, 0f, 30f))[0];
+        Run(3f);
+        orc.SetUserSelectedBuilding(scene.walls[6]);
+        Run(1f);
+        Assert.Equal(scene.walls[6], orc.enemy);
+
+        BaseBuilding hut = scene.Building<BaseBuilding>("Hut", BuildingType.TAVERN, orc.position, new Vector3(4f, 3f, 4f), 100f);
+        scene.Activate();
+        Assert.True(orc.HaveCondition(Conditions.NEED_MOVE_FROME_PLACED_BUILDING));
+        Run(4f, () => !hut.IsPointInFootprint(orc.position));
+        Assert.False(hut.IsPointInFootprint(orc.position));
+    }
+
+    [Fact]
+    public void ArcherAwayFromItsPostWalksBackToIt()
+    {
+        Scene scene = Scene.Build();
+        Engine.SetField(scene.game, "m_autoChangeDayNight", false);
+        Agent archer = Game.instance.agents.Find(x => x.agentType == AgentType.ARCHER);
+        Run(1f);
+        archer.navAI.Teleport(new Vector3(archer.position.x, 0f, 5f));
+
+        Run(15f, () => archer.HaveCondition(Conditions.PLAYER_UNIT_ON_WALLS));
+
+        Assert.True(archer.HaveCondition(Conditions.PLAYER_UNIT_ON_WALLS));
+        Assert.False(archer.onWallPath.pathSet);
     }
 }

@@ -101,4 +101,23 @@ public class SiegeTests
             Assert.All(wall.nearBuildingPositionsManager.shuffledPositions, x => Assert.True(x.HaveMainAgent()));
         Assert.Contains(scene.walls[6].nearBuildingPositionsManager.shuffledPositions, x => x.free);
     }
+
+    [Fact]
+    public void EscortsFollowTheRamAndAreReleasedWhenItArrives()
+    {
+        Scene scene = CombatTests.QuietScene();
+        Ram ram = Siege<Ram>(scene, scene.ramPrefab, 4);
+        CombatTests.Run(4f, () => Helpers().Count == 4);
+        scene.SpawnOrcs(3, new Vector3(0f, 0f, 36f));
+        List<Agent> escorts = Game.instance.GetAllEnemies().FindAll(x => x != ram && !x.HaveCondition(Conditions.NEAR_SIEGE));
+        escorts.ForEach(x => x.SetInstantSiege(ram));
+
+        CombatTests.Run(5f, () => escorts.TrueForAll(x => x.HaveCondition(Conditions.MOVE_IN_FORMATION)));
+        Assert.All(escorts, x => Assert.Equal(ram, x.linkedSiege));
+        Assert.Equal(3, ram.linkedAgentCount);
+
+        CombatTests.Run(30f, () => ram.HaveCondition(Conditions.ENEMY_IN_ATTACK_RADIUS));
+        Assert.All(escorts, x => Assert.Null(x.linkedSiege));
+        Assert.Empty(Engine.exceptions);
+    }
 }
