@@ -169,6 +169,8 @@ public class Agent : BaseAgent
         }
 
         BaseThink();
+        m_dbgCurrentSchedule = m_aiBehavior.currentSchedule.id;
+        m_dbgCurrentTask = m_aiBehavior.currentSchedule.currentTask?.GetType().Name;
     }
 
     /// <summary>

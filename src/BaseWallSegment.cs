@@ -20,12 +20,6 @@ public class BaseWallSegment : BaseBuilding
 
     public CharacterWallPosition GetClosestCharacterWallPositoin(Vector3 point)
     {
-        CharacterWallPosition closest = null;
-        foreach (CharacterWallPosition wallPosition in onWallPositionsList)
-        {
-            if (closest == null || Vector3.Distance(wallPosition.position, point) < Vector3.Distance(closest.position, point))
-                closest = wallPosition;
-        }
-        return closest;
+        return OnWallPositionsManager.GetClosestPosition(onWallPositionsList, point);
     }
 }

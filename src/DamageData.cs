@@ -8,7 +8,6 @@ public class DamageData
     float m_modifier = 1f;
     Vector3 m_direction;
     Vector3 m_position;
-    bool m_haveDirection;
 
     public DamageData(AliveObject attacker, DamageDataSO damageDataSO)
     {
@@ -26,12 +25,10 @@ public class DamageData
     public float pushBackForce { get { return m_damageDataSO != null ? m_damageDataSO.pushBackForce * m_modifier : 0f; } }
     public Vector3 direction { get { return m_direction; } }
     public Vector3 position { get { return m_position; } }
-    public bool haveDirection { get { return m_haveDirection; } }
 
     public void SetDamageDirrection(Vector3 direction)
     {
         m_direction = direction;
-        m_haveDirection = true;
     }
 
     public void SetDamageModifier(float modifier)

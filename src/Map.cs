@@ -19,7 +19,6 @@ public class Map : MonoBehaviour
     public static Map instance { get { return s_instance; } }
     public MapCell startCell { get { return m_startCell; } }
     public CapturedArea capturedArea { get { return m_capturedArea; } }
-    public List<MapCell> cells { get { return m_cells; } }
 
     void OnEnable()
     {

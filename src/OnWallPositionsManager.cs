@@ -30,8 +30,13 @@ public class OnWallPositionsManager : MonoBehaviour
 
     public CharacterWallPosition GetClosestPosition(Vector3 point)
     {
+        return GetClosestPosition(m_positions, point);
+    }
+
+    public static CharacterWallPosition GetClosestPosition(List<CharacterWallPosition> positions, Vector3 point)
+    {
         CharacterWallPosition closest = null;
-        foreach (CharacterWallPosition position in m_positions)
+        foreach (CharacterWallPosition position in positions)
         {
             if (closest == null || Vector3.Distance(position.position, point) < Vector3.Distance(closest.position, point))
                 closest = position;

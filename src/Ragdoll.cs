@@ -16,7 +16,7 @@ public class Ragdoll : MonoBehaviour
         Debug.Log("Ragdoll at " + transform.position + " posed from " + clipName + " at " + animationTime.ToString("0.00") + " s");
 
         if (damageData != null && damageData.direction != Vector3.zero)
-            GetComponent<Rigidbody>().AddForce(damageData.direction * m_hitForce);
+            GetComponent<Rigidbody>().AddForceAtPosition(damageData.direction * m_hitForce, damageData.position);
         Destroy(gameObject, m_lifeTime);
     }
 }

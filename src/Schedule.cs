@@ -26,10 +26,10 @@ public class Schedule
     }
 
     public ScheduleId id { get { return m_id; } }
+    public BaseTask currentTask { get { return m_running ? m_tasks[m_currentTask] : null; } }
     public bool completed { get { return m_completed; } }
     public bool failed { get { return m_failed; } }
     public bool interrupted { get { return m_interrupted; } }
-    public BaseTask currentTask { get { return m_running ? m_tasks[m_currentTask] : null; } }
 
     public bool Fits(BaseAgent agent)
     {
@@ -106,11 +106,5 @@ public class Schedule
         m_tasks[m_currentTask].Exit(agent);
         m_running = false;
         m_interrupted = true;
-    }
-
-    public void OnDrawGizmos()
-    {
-        if (m_running)
-            m_tasks[m_currentTask].OnDrawGizmos();
     }
 }
