@@ -60,8 +60,8 @@ public partial class Scene
         part.AddComponent<BoxCollider>().enabled = false;
 
         List<object> fields = new List<object> { "m_useGPUI", false, "m_agentType", type, "m_faction", Factions.ORCS, "m_maxHealth", health, "m_moveSpeed", 1.2f,
-            "m_attackRadius", 2.5f, "m_attackTime", 2f, "m_damageDataSO", Damage(40f), "m_places", placeList, "m_wheels1", new List<Transform>(),
-            "m_wheels2", new List<Transform>(), "m_parts", new List<GameObject> { part } };
+            "m_attackRadius", 2.5f, "m_attackTime", 2f, "m_damageDataSO", Damage(40f), "m_places", placeList, "m_wheels1", new List<Transform> { Child(prefab, "Front wheel", new Vector3(0f, 0.25f, 1f)).transform },
+            "m_wheels2", new List<Transform> { Child(prefab, "Back wheel", new Vector3(0f, 0.2f, -0.8f)).transform }, "m_parts", new List<GameObject> { part } };
 
         if (type == AgentType.RAM)
         {

@@ -98,4 +98,25 @@ public class WaveTests
         Assert.Equal(wave + 1, scene.enemyManager.wave);
         Assert.Equal(won, TutorialGUI.instance.stage is TutorialGameWin);
     }
+
+    [Fact]
+    public void FixedArmyDebugAgentsAndNightTime()
+    {
+        Scene scene = Scene.Build();
+        Engine.Step(0.05f);
+        EnemyArmyData data = ScriptableObject.CreateInstance<EnemyArmyData>();
+        EnemyLineData line = ScriptableObject.CreateInstance<EnemyLineData>();
+        line.enemyType = AgentType.KNIGHT;
+        line.agentsCount = 3;
+        data.lines.Add(line);
+
+        scene.enemyManager.SpawnEnemies(data);
+        CombatTests.Run(1f);
+        Assert.Equal(3, Game.instance.GetAllEnemies().FindAll(x => x.agentType == AgentType.KNIGHT).Count);
+
+        scene.enemyManager.CreateDebugAgent(AgentType.SPEARMAN, 2, 3f, new Vector3(30f, 0f, 30f));
+        scene.enemyManager.CreateDebugAgent(AgentType.CATAPULT, 2, 3f, new Vector3(30f, 0f, 30f));
+        Assert.Equal(5, Game.instance.GetAllEnemies().Count);
+        Assert.Equal(30f + 3 * 10f / 15 + 2 * 4f / 15, scene.enemyManager.GetNightTime(), 3);
+    }
 }
