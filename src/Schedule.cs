@@ -89,15 +89,14 @@ public class Schedule
 
     public void SetInterrupted(BaseAgent agent)
     {
-        if (!m_running)
-            return;
-
-        m_tasks[m_currentTask].OnInterrupt(agent);
-        m_tasks[m_currentTask].Exit(agent);
-        m_running = false;
-        m_interrupted = true;
+        if (m_running)
+            m_tasks[m_currentTask].OnInterrupt(agent);
+        Exit(agent);
     }
 
+    /// <summary>
+    /// Leaves the running task; the schedule counts as interrupted.
+    /// </summary>
     public void Exit(BaseAgent agent)
     {
         if (!m_running)
