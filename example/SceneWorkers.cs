@@ -23,7 +23,7 @@ public partial class Scene
         Add<Projectile>(arrow, "m_damageDataSO", Damage(12f));
         workerPrefab = AgentPrefab<WorkerAgent>("Worker", PrototypeType.PEON, "m_damageDataSO", Damage(5f), "m_recruitTrainingTime", 8f);
         hunterPrefab = AgentPrefab<WorkerAgent>("Hunter", PrototypeType.PEON, "m_agentType", AgentType.ARCHER, "m_combatType", AgentCombatType.RANGED_COMBAT,
-            "m_agroRadius", 18f, "m_attackRadius", 18f, "m_arrowPrefab", arrow, "m_recruitTrainingTime", 8f);
+            "m_agroRadius", 25f, "m_attackRadius", 8f, "m_arrowPrefab", arrow, "m_recruitTrainingTime", 8f);
 
         barrack = Barrack("Barrack", BuildingType.BARRACK_MELLEE, new Vector3(7f, 0f, -6f));
         RecruitData knight = new RecruitData { type = AgentType.KNIGHT };

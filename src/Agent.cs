@@ -375,6 +375,8 @@ public class Agent : BaseAgent
 
     public void SetNearBuildingPosition(NearBuildingPosition position)
     {
+        if (m_nearBuildingPosition != null && m_nearBuildingPosition != position)
+            m_nearBuildingPosition.RemoveAgent(this, false);
         m_nearBuildingPosition = position;
     }
 
@@ -537,9 +539,11 @@ public class Agent : BaseAgent
     {
         Debug.Log(name + " dies");
         ResetEnemyObject();
+        if (m_targetSiege != null && !m_targetSiege.dead && (HaveCondition(Conditions.NEAR_SIEGE) || HaveCondition(Conditions.MOVE_NEAR_SIEGE)))
+            m_targetSiege.RemoveHelperAgent(this);
+        base.Die();
         if (this is SiegeBase)
             ((SiegeBase)this).KillHelperAgents();
-        base.Die();
     }
 
     public void GoToValhala()

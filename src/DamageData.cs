@@ -33,7 +33,7 @@ public class DamageData
 
     public void SetDamageModifier(float modifier)
     {
-        m_modifier = modifier;
+        m_modifier = Mathf.Max(modifier, 0f);
     }
 
     public void SetPosition(Vector3 position)

@@ -38,7 +38,7 @@ public class Projectile : MonoBehaviour
             return;
 
         m_hit = true;
-        bool ownSide = target is Agent ? ((Agent)target).faction == m_owner.faction : target is BaseBuilding && m_owner.faction == Factions.PLAYER;
+        bool ownSide = target is Agent ? ((Agent)target).faction == m_owner.faction : target is BaseBuilding && m_owner.faction == Factions.PLAYER && target != m_owner.enemy;
         if (target != null && !target.dead && !ownSide)
         {
             Debug.Log(name + " of " + m_owner.name + " hits " + target.name);

@@ -31,5 +31,6 @@ public enum ScheduleId
     RECRUIT_MELEE_TRAINING,
     RECRUIT_GO_TO_TRAINING,
     HUNTER_BRING_MEAT,
-    HUNT
+    HUNT,
+    HUNTER_GO_TO_PREY
 }

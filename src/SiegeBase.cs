@@ -358,6 +358,7 @@ public class SiegeBase : Agent
     public void AddAgentInWay(Agent agent, SiegeAgentPlace place)
     {
         m_agentsInWay.Add(agent);
+        agent.AddCondition(Conditions.MOVE_NEAR_SIEGE);
         place.SetAgent(agent);
     }
     public void AddLinkedAgent(Agent agent)

@@ -95,7 +95,7 @@ public class WorkerAgent : Agent
     /// <summary>
     /// A hunter with no prey in attack radius, and no shot animal or meat pending, takes the closest
     /// wild animal as its prey; a queued recruit takes the barrack's training target. Either is
-    /// attacked once in attack radius.
+    /// walked to, and attacked once in attack radius.
     /// </summary>
     void UpdateWork()
     {
@@ -122,6 +122,12 @@ public class WorkerAgent : Agent
             AddCondition(Conditions.ENEMY_IN_ATTACK_RADIUS);
         else
             RemoveCondition(Conditions.ENEMY_IN_ATTACK_RADIUS);
+
+        // A prey in sight but out of shot is walked to.
+        if (enemy is WildAnimal && !EnemyDeadOrNull() && !HaveCondition(Conditions.ENEMY_IN_ATTACK_RADIUS))
+            AddCondition(Conditions.COMBAT_ALLARMED);
+        else
+            RemoveCondition(Conditions.COMBAT_ALLARMED);
     }
 
     WildAnimal ClosestAnimal()

@@ -1,14 +1,14 @@
 /// <summary>
 /// The worker's schedules: take a new work and change clothes there, train as a recruit, bring
-/// meat home, hunt, else stand.
+/// meat home, hunt or walk to the prey, else stand.
 /// </summary>
 public class WorkerBehavior : BaseAIBehavior
 {
     static readonly Conditions[] NONE = new Conditions[0];
     static readonly Conditions[] WORK = { Conditions.DEAD, Conditions.PUSHED_BACK, Conditions.WORKER_INTERRUPT };
-    static readonly Conditions[] WALK_TO_TRAINING = { Conditions.DEAD, Conditions.PUSHED_BACK, Conditions.WORKER_INTERRUPT, Conditions.ENEMY_IN_ATTACK_RADIUS };
+    static readonly Conditions[] WALK_TO_ENEMY = { Conditions.DEAD, Conditions.PUSHED_BACK, Conditions.WORKER_INTERRUPT, Conditions.ENEMY_IN_ATTACK_RADIUS };
     static readonly Conditions[] IDLE = { Conditions.DEAD, Conditions.PUSHED_BACK, Conditions.WORKER_INTERRUPT, Conditions.WORKER_TRAINING,
-        Conditions.ENEMY_IN_ATTACK_RADIUS, Conditions.HUNTER_WITH_MEAT };
+        Conditions.ENEMY_IN_ATTACK_RADIUS, Conditions.HUNTER_WITH_MEAT, Conditions.COMBAT_ALLARMED };
 
     public WorkerBehavior()
     {
@@ -20,10 +20,11 @@ public class WorkerBehavior : BaseAIBehavior
             RecruitWaitRangedAttack.Instance(), RecruitRangedAttack.Instance());
         AddSchedule(ScheduleId.RECRUIT_MELEE_TRAINING, new[] { Conditions.WORKER_TRAINING, Conditions.ENEMY_IN_ATTACK_RADIUS }, WORK,
             RecruitWaitMeleeAttack.Instance(), RecruitMeleeAttack.Instance());
-        AddSchedule(ScheduleId.RECRUIT_GO_TO_TRAINING, new[] { Conditions.WORKER_TRAINING }, WALK_TO_TRAINING, WorkerMove.Instance());
+        AddSchedule(ScheduleId.RECRUIT_GO_TO_TRAINING, new[] { Conditions.WORKER_TRAINING }, WALK_TO_ENEMY, WorkerMove.Instance());
         AddSchedule(ScheduleId.HUNTER_BRING_MEAT, new[] { Conditions.HUNTER_WITH_MEAT }, WORK, WorkerMove.Instance(), ChangeClothes.Instance());
         AddSchedule(ScheduleId.HUNT, new[] { Conditions.ENEMY_IN_ATTACK_RADIUS }, WORK,
             HunterWaitRangedAttack.Instance(), HunterRangedAttack.Instance(), HunterWaitForArrowHit.Instance(), HunterMoveToShotAnimal.Instance());
+        AddSchedule(ScheduleId.HUNTER_GO_TO_PREY, new[] { Conditions.COMBAT_ALLARMED }, WALK_TO_ENEMY, WorkerMove.Instance());
         AddSchedule(ScheduleId.IDLE, NONE, IDLE, Stand.Instance());
     }
 }

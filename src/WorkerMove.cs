@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Walks a worker to its enemy (prey or training target), else to the side of its workplace nearest
-/// to it. A hunter that reaches its hut with meat delivers it there.
+/// to it; with neither it stays where it is. A hunter that reaches its hut with meat delivers it there.
 /// </summary>
 public class WorkerMove : Move
 {
@@ -18,6 +18,11 @@ public class WorkerMove : Move
         if (worker.enemy)
         {
             worker.MoveToPoint(worker.enemy.position);
+            return;
+        }
+        if (worker.workPlace == null)
+        {
+            worker.MoveToPoint(worker.position);
             return;
         }
 

@@ -31,14 +31,16 @@ public class CatapultTests
     }
 
     [Fact]
-    public void BlastHurtsOrcsByDistanceOnceAndSparesThePlayersUnits()
+    public void BlastHurtsOrcsByDistanceOnceAndSparesThePlayersUnitsAndTheEdge()
     {
         Scene scene = CombatTests.QuietScene();
         scene.SpawnOrcs(1, new Vector3(30f, 0f, 30f));
         scene.SpawnOrcs(1, new Vector3(33f, 0f, 30f));
+        scene.SpawnOrcs(1, new Vector3(35.05f, 0f, 30f));
         Agent archer = Object.Instantiate(scene.archerPrefab, new Vector3(31f, 0f, 31f), Quaternion.identity).GetComponent<Agent>();
         Agent near = Game.instance.GetAllEnemies()[0];
         Agent far = Game.instance.GetAllEnemies()[1];
+        Agent edge = Game.instance.GetAllEnemies()[2];
         Engine.Step(0.05f);
 
         CatapultaShell shell = DropShell(scene, new Vector3(30f, 0.5f, 30f));
@@ -50,6 +52,8 @@ public class CatapultTests
         Assert.Equal(near.maxHealth - 30f * (1f - Vector3.Distance(near.position, drop) / 4f), near.health, 1);
         Assert.Equal(far.maxHealth - 30f * (1f - Vector3.Distance(far.position, drop) / 4f), far.health, 1);
         Assert.True(near.health < far.health);
+        Assert.Equal(edge.maxHealth, edge.health);
+        Assert.False(edge.HaveCondition(Conditions.PUSHED_BACK));
         Assert.Equal(archer.maxHealth, archer.health);
     }
 

@@ -79,6 +79,67 @@ public class CombatTests
         }
     }
 
+    static Agent Spawn(GameObject prefab, Vector3 position, params object[] fields)
+    {
+        prefab.SetActive(false);
+        Agent agent = Object.Instantiate(prefab, position, Quaternion.identity).GetComponent<Agent>();
+        prefab.SetActive(true);
+        Scene.Set(agent, fields);
+        agent.gameObject.SetActive(true);
+        return agent;
+    }
+
+    [Fact]
+    public void OrcOnItsWayFightsTheGuardItMeetsThenGoesOnToTheWall()
+    {
+        Scene scene = QuietScene();
+        Agent orc = Orcs(scene, 1, new Vector3(0f, 0f, 30f))[0];
+        Agent guard = Spawn(Scene.AgentPrefab<Agent>("Guard", PrototypeType.ARCHER, "m_agentType", AgentType.KNIGHT, "m_maxHealth", 10f, "m_agroRadius", 1f), new Vector3(0f, 0f, 20f));
+
+        Run(15f, () => guard.dead);
+        Assert.True(guard.dead);
+        Assert.True(orc.position.z > 16f);
+
+        Run(15f, () => orc.HaveCondition(Conditions.ENEMY_IN_ATTACK_RADIUS));
+        Assert.Equal(scene.walls[1], orc.enemy);
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void ArchersShootTheBuildingTheyAttack()
+    {
+        Scene scene = QuietScene();
+        Agent orcArcher = Spawn(scene.archerPrefab, new Vector3(0f, 0f, 30f), "m_faction", Factions.ORCS, "m_attackRadius", 8f);
+        BaseBuilding hut = scene.Building<BaseBuilding>("Hut", BuildingType.TAVERN, new Vector3(-30f, 0f, -20f), new Vector3(3f, 3f, 3f), 100f);
+        scene.Activate();
+        Agent archer = Spawn(scene.archerPrefab, new Vector3(-30f, 0f, -30f));
+        archer.SetUserSelectedBuilding(hut);
+
+        Run(20f, () => scene.walls[1].health < scene.walls[1].maxHealth && hut.health < hut.maxHealth);
+
+        Assert.True(scene.walls[1].health < scene.walls[1].maxHealth);
+        Assert.True(hut.health < hut.maxHealth);
+        Assert.Equal(scene.walls[1], orcArcher.enemy);
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void OrcThrownBackFromItsSpotHoldsOnlyTheNewOne()
+    {
+        Scene scene = QuietScene();
+        Agent orc = Orcs(scene, 1, new Vector3(0f, 0f, 30f))[0];
+        Run(20f, () => orc.HaveCondition(Conditions.ENEMY_IN_ATTACK_RADIUS));
+        NearBuildingPosition first = orc.nearBuildingPosition;
+
+        DamageData blast = new DamageData(orc, Scene.Damage(1f, 150f));
+        blast.SetDamageDirrection(new Vector3(0f, 1f, 1f));
+        orc.TakeDamage(blast);
+        Run(20f, () => orc.nearBuildingPosition != first && orc.HaveCondition(Conditions.ENEMY_IN_ATTACK_RADIUS));
+
+        Assert.NotEqual(first, orc.nearBuildingPosition);
+        Assert.Single(scene.walls[1].nearBuildingPositionsManager.shuffledPositions, x => x.HaveMainAgent());
+    }
+
     [Fact]
     public void BlowsFallOncePerAttackTime()
     {

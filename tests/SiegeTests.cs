@@ -84,9 +84,34 @@ public class SiegeTests
         SiegeLadder ladder = Siege<SiegeLadder>(scene, scene.ladderPrefab, 2);
         CombatTests.Run(6f, () => Helpers().Count == 2);
 
-        ladder.RemoveHelperAgent(Helpers()[0]);
+        ladder.KillOneHelperAgent();
 
         Assert.True(ladder.dead);
+    }
+
+    [Fact]
+    public void DeadHelpersLeaveTheRamWhichStopsAndTakesNewOnes()
+    {
+        Scene scene = CombatTests.QuietScene();
+        Ram ram = Siege<Ram>(scene, scene.ramPrefab, 4);
+        CombatTests.Run(6f, () => Helpers().Count == 4);
+        CombatTests.Run(1f);
+        List<Agent> helpers = Helpers();
+
+        ram.KillOneHelperAgent();
+        ram.KillOneHelperAgent();
+        Assert.Equal(2, helpers.FindAll(x => x.dead).Count);
+        ram.KillOneHelperAgent();
+        ram.KillOneHelperAgent();
+        Assert.True(helpers.TrueForAll(x => x.dead));
+        Assert.True(ram.HaveCondition(Conditions.SIEGE_CANT_MOVE));
+        Assert.Null(ram.enemy);
+        Assert.True(ram.needAgent);
+
+        scene.SpawnOrcs(4, ram.position + new Vector3(0f, 0f, 3f));
+        CombatTests.Run(6f, () => Helpers().Count == 4);
+        Assert.Equal(4, Helpers().FindAll(x => !x.dead).Count);
+        Assert.Empty(Engine.exceptions);
     }
 
     [Fact]

@@ -48,6 +48,40 @@ public class WorkerTests
         Assert.Empty(Engine.exceptions);
     }
 
+    [Fact]
+    public void WorkersWithNoWorkplaceStayWhereTheyAreAndDressAsWorkerOrBuilder()
+    {
+        Scene scene = DayScene();
+        WorkerAgent worker = GameObject.Find("Worker 1").GetComponent<WorkerAgent>();
+        WorkerAgent builder = GameObject.Find("Worker 2").GetComponent<WorkerAgent>();
+        CombatTests.Run(10f, () => Clothes(worker) == "LUMBERJACK");
+        worker.SetWorkPlace(null);
+        builder.SetWorkPlace(null);
+        builder.builderTarget = scene.castle;
+
+        CombatTests.Run(2f);
+
+        Assert.Equal("PEON", Clothes(worker));
+        Assert.Equal("BUILDER", Clothes(builder));
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void AHunterWalksOutToPreyBeyondItsShotAndBringsItsMeatHome()
+    {
+        Scene scene = DayScene();
+        WorkerAgent hunter = scene.hunter;
+        Engine.SetField(hunter, "m_agroRadius", 25f);
+        Engine.SetField(hunter, "m_attackRadius", 3f);
+        bool meat = false;
+
+        CombatTests.Run(60f, () => (meat |= hunter.HaveCondition(Conditions.HUNTER_WITH_MEAT)) && !hunter.HaveCondition(Conditions.HUNTER_WITH_MEAT));
+
+        Assert.True(meat);
+        Assert.False(hunter.HaveCondition(Conditions.HUNTER_WITH_MEAT));
+        Assert.True(scene.huntingGround.animals.Count < 3);
+    }
+
     [Theory]
     [InlineData(BuildingType.MINING_STONE, false, "GOLD_MINER")]
     [InlineData(BuildingType.BARRACK_MELLEE, false, "KNIGHT2H_BEGINNER")]
