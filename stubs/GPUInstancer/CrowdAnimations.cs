@@ -8,8 +8,8 @@ namespace GPUInstancer.CrowdAnimations;
 public struct GPUIAnimationClipData
 {
     public AnimationClip animationClip;
-    public float clipStartTime, speed;
-    public GPUIAnimationClipData(AnimationClip animationClip, float clipStartTime, float speed) { this.animationClip = animationClip; this.clipStartTime = clipStartTime; this.speed = speed; }
+    public float speed;
+    public GPUIAnimationClipData(AnimationClip animationClip, float clipStartTime, float speed) { this.animationClip = animationClip; this.speed = speed; }
 }
 
 [Serializable]
@@ -29,7 +29,6 @@ public class GPUICrowdPrefab : MonoBehaviour
 {
     public GPUICrowdAnimator crowdAnimator = new();
     public GPUICrowdPrototype prefabPrototype;
-    public GPUICrowdManager manager;
 }
 
 public class GPUICrowdManager : MonoBehaviour
@@ -57,12 +56,6 @@ public static class GPUICrowdAPI
     {
         int k = Index(crowdInstance, animationClip);
         return k < 0 ? 0 : crowdInstance.crowdAnimator.clipTimes[k];
-    }
-
-    public static void SetAnimationTime(GPUICrowdPrefab crowdInstance, AnimationClip animationClip, float time)
-    {
-        int k = Index(crowdInstance, animationClip);
-        if (k >= 0) crowdInstance.crowdAnimator.clipTimes[k] = time;
     }
 
     public static void StartAnimation(GPUICrowdPrefab crowdInstance, AnimationClip animationClip, float startTime = -1, float speed = 1, float transitionTime = 0)

@@ -14,12 +14,10 @@ public static class GPUInstancerAPI
     public static void AddPrefabInstance(GPUICrowdManager manager, GPUICrowdPrefab prefabInstance)
     {
         if (!manager.instances.Contains(prefabInstance)) manager.instances.Add(prefabInstance);
-        prefabInstance.manager = manager;
     }
 
     public static void RemovePrefabInstance(GPUICrowdManager manager, GPUICrowdPrefab prefabInstance)
     {
         manager.instances.Remove(prefabInstance);
-        prefabInstance.manager = null;
     }
 }

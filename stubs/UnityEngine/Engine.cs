@@ -23,7 +23,6 @@ public static class Engine
         foreach (var c in all) if (c is Animator a && Run(c)) a.Tick(deltaTime);
         foreach (var c in all) if (Run(c) && !c.started) { c.started = true; Send(c, "Start"); }
         foreach (var c in all) if (Run(c) && c.started) Send(c, "Update");
-        foreach (var c in all) if (Run(c) && c.started) Send(c, "LateUpdate");
         for (int i = 0; i < 8 && doomed.Exists(Due); i++)
         {
             var due = doomed.FindAll(Due); doomed.RemoveAll(Due);
@@ -135,7 +134,6 @@ public static class Time
 public static class Debug
 {
     public static void Log(object message) => Console.WriteLine(message);
-    public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
     public static void LogError(object message) => Console.WriteLine("Error: " + message);
 }
 

@@ -5,13 +5,7 @@ using System.Collections.Generic;
 namespace UnityEngine;
 
 public class SerializeField : Attribute { }
-public class HideInInspector : Attribute { }
 public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-public class RequireComponent : Attribute { internal readonly Type type; public RequireComponent(Type requiredComponent) => type = requiredComponent; }
 
 public class Material : Object { }
 
@@ -48,24 +42,19 @@ public class Terrain : Behaviour
 
 public class Animator : Behaviour
 {
-    public float speed = 1;
-    public string lastTrigger;
     Dictionary<string, bool> bools = new();
     List<(string trigger, float seconds, string method)> events = new();
     List<(float left, string method)> pending = new();
     public void SetBool(string name, bool value) => bools[name] = value;
-    public bool GetBool(string name) => bools.TryGetValue(name, out var b) && b;
-    public void ResetTrigger(string name) { if (lastTrigger == name) lastTrigger = null; }
     public void AddEvent(string trigger, float seconds, string methodName) => events.Add((trigger, seconds, methodName));
     public void SetTrigger(string name)
     {
-        lastTrigger = name;
         foreach (var e in events) if (e.trigger == name) pending.Add((e.seconds, e.method));
     }
     internal void Tick(float dt)
     {
         if (pending.Count == 0) return;
-        var now = pending.ConvertAll(p => (left: p.left - dt * speed, p.method));
+        var now = pending.ConvertAll(p => (left: p.left - dt, p.method));
         pending = now.FindAll(p => p.left > 0);
         foreach (var p in now) if (p.left <= 0) Engine.Broadcast(gameObject, p.method);
     }

@@ -123,8 +123,6 @@ public class GameObject : Object
     public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
     public Component AddComponent(Type type)
     {
-        foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-            if (GetComponent(r.type) is null) AddComponent(r.type);
         var c = (Component)Activator.CreateInstance(type, true);
         c.go = this; comps.Add(c); Engine.comps.Add(c);
         if (activeInHierarchy)

@@ -12,7 +12,6 @@ public static class Physics
 public class Collision
 {
     public GameObject gameObject;
-    public Vector3 point;
 }
 
 public class Collider : Component
@@ -34,8 +33,8 @@ public class CapsuleCollider : Collider { }
 
 public class Rigidbody : Component
 {
-    public float mass = 1, drag;
-    public Vector3 velocity, angularVelocity;
+    public float mass = 1;
+    public Vector3 velocity;
     public bool useGravity = true, isKinematic;
     public RigidbodyInterpolation interpolation;
     Vector3 force, accel;
@@ -55,7 +54,6 @@ public class Rigidbody : Component
         if (isKinematic) { force = accel = Vector3.zero; return; }
         var tr = transform; var p0 = tr.position;
         velocity += (force / mass + accel + (useGravity ? Physics.gravity : Vector3.zero)) * dt;
-        if (drag > 0) velocity *= Mathf.Clamp01(1 - drag * dt);
         force = accel = Vector3.zero;
         var p = p0 + velocity * dt; GameObject hit = null;
         var ter = Terrain.activeTerrain;
@@ -73,11 +71,11 @@ public class Rigidbody : Component
                     hit = c.gameObject; p = o; break;
                 }
         if (hit is null) touching = false;
-        else velocity = angularVelocity = Vector3.zero;
+        else velocity = Vector3.zero;
         tr.position = p;
         if (hit is null || touching) return;
         touching = true;
-        var collision = new Collision { gameObject = hit, point = p };
+        var collision = new Collision { gameObject = hit };
         foreach (var c in gameObject.comps.ToArray()) if (c is not Transform) Engine.Send(c, "OnCollisionEnter", collision);
     }
 

@@ -11,18 +11,13 @@ public class Transform : Component
     internal readonly List<Transform> kids = new();
     internal Transform() { }
     public Vector3 localPosition { get => lp; set => lp = value; }
-    public Quaternion localRotation { get => lr; set => lr = value.Normalized(); }
     public Vector3 localScale { get => ls; set => ls = value; }
     public Vector3 position { get => p is null ? lp : p.TransformPoint(lp); set => lp = p is null ? value : p.InverseTransformPoint(value); }
     public Quaternion rotation { get => p is null ? lr : p.rotation * lr; set => lr = (p is null ? value : Quaternion.Inverse(p.rotation) * value).Normalized(); }
     public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
     public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
     public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-    public Vector3 right => rotation * Vector3.right;
-    public Vector3 up => rotation * Vector3.up;
     public Transform parent { get => p; set => SetParent(value); }
-    public int childCount => kids.Count;
-    public Transform GetChild(int index) => kids[index];
 
     public void SetParent(Transform parent, bool worldPositionStays = true)
     {
@@ -48,9 +43,6 @@ public class Transform : Component
     public Vector3 InverseTransformPoint(Vector3 v) { if (p is not null) v = p.InverseTransformPoint(v); return Div(Quaternion.Inverse(lr) * (v - lp)); }
     public Vector3 TransformVector(Vector3 v) { var l = lr * Vector3.Scale(ls, v); return p is null ? l : p.TransformVector(l); }
     public Vector3 InverseTransformVector(Vector3 v) { if (p is not null) v = p.InverseTransformVector(v); return Div(Quaternion.Inverse(lr) * v); }
-    public Vector3 TransformDirection(Vector3 v) => rotation * v;
     public void Rotate(Vector3 axis, float angle) => lr = (lr * Quaternion.AngleAxis(angle, axis)).Normalized();
-    public void Rotate(Vector3 eulers) => lr = (lr * Quaternion.Euler(eulers)).Normalized();
-    public void LookAt(Vector3 worldPosition) { var d = worldPosition - position; if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d); }
     Vector3 Div(Vector3 v) => new(v.x / ls.x, v.y / ls.y, v.z / ls.z);
 }
