@@ -1,6 +1,5 @@
 public enum AnimalType
 {
     DEER,
-    BOAR,
     SHEEP
 }

@@ -2,16 +2,16 @@ using UnityEngine;
 
 public class AudioEventsManager : MonoBehaviour
 {
-    static AudioEventsManager s_instance;
+    private static AudioEventsManager m_instance;
 
     [SerializeField]
     AudioSource m_worldSource;
 
-    public static AudioEventsManager instance { get { return s_instance; } }
+    public static AudioEventsManager instance => m_instance;
 
     void OnEnable()
     {
-        s_instance = this;
+        m_instance = this;
     }
 
     public void PlaySFXInWorld(Vector3 position, SimpleAudioEvent sfx)

@@ -16,12 +16,13 @@ public class BaseBuilding : AliveObject
     NearBuildingPositionsManager m_nearBuildingPositionsManager;
     MapCell m_cell;
     List<WorkerAgent> m_workers = new List<WorkerAgent>();
+    SiegeBase m_siegeMoveToSegment;
 
     public BuildingType type { get { return m_type; } }
     public MapCell cell { get { return m_cell; } }
     public NearBuildingPositionsManager nearBuildingPositionsManager { get { return m_nearBuildingPositionsManager; } }
     public List<CharacterWallPosition> onWallPositionsList { get { return m_onWallPositions; } }
-    public SiegeBase siegeMoveToSegment { get; set; }
+    public SiegeBase siegeMoveToSegment { get { return m_siegeMoveToSegment; } set { m_siegeMoveToSegment = value; } }
     public override float radius { get { return Mathf.Max(m_size.x, m_size.z) / 2f; } }
 
     public override void OnEnable()

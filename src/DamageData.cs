@@ -2,7 +2,6 @@ using UnityEngine;
 
 public class DamageData
 {
-    AliveObject m_attacker;
     DamageDataSO m_damageDataSO;
     float m_damage;
     float m_modifier = 1f;
@@ -11,7 +10,6 @@ public class DamageData
 
     public DamageData(AliveObject attacker, DamageDataSO damageDataSO)
     {
-        m_attacker = attacker;
         m_damageDataSO = damageDataSO;
     }
 
@@ -20,7 +18,6 @@ public class DamageData
         m_damage = damage;
     }
 
-    public AliveObject attacker { get { return m_attacker; } }
     public float damage { get { return (m_damageDataSO != null ? m_damageDataSO.damage : m_damage) * m_modifier; } }
     public float pushBackForce { get { return m_damageDataSO != null ? m_damageDataSO.pushBackForce * m_modifier : 0f; } }
     public Vector3 direction { get { return m_direction; } }

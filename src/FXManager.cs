@@ -2,16 +2,16 @@ using UnityEngine;
 
 public class FXManager : MonoBehaviour
 {
-    static FXManager s_instance;
+    private static FXManager m_instance;
 
     [SerializeField]
     GameObject m_fxPrefab;
 
-    public static FXManager instance { get { return s_instance; } }
+    public static FXManager instance => m_instance;
 
     void OnEnable()
     {
-        s_instance = this;
+        m_instance = this;
     }
 
     public GameObject CreateFX(FX_TYPE type, Vector3 position)

@@ -5,6 +5,8 @@ using UnityEngine;
 /// </summary>
 public class FarmEatPlace : MonoBehaviour
 {
-    public bool isFree { get; set; } = true;
+    bool m_isFree = true;
+
+    public bool isFree { get { return m_isFree; } set { m_isFree = value; } }
     public Vector3 position { get { return transform.position; } }
 }

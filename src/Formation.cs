@@ -19,13 +19,15 @@ public class Formation : MonoBehaviour
     Vector3 m_target;
     Vector3 m_aimDirection = Vector3.forward;
     Transform m_aimTransform;
+    bool m_canBeFollowedByAgents;
+    bool m_useSmallTeleportation;
 
     public int agentsCount { get { return m_agents.Count; } }
     public bool canAddAgent { get { return m_agents.Count < Mathf.Min(m_maxAgentsCount, m_columns * m_rows); } }
     public bool stopped { get { return Vector3.Distance(transform.position, m_target) < 0.1f; } }
     public Vector3 aimDirection { set { m_aimDirection = value; } }
-    public bool canBeFollowedByAgents { get; set; }
-    public bool useSmallTeleportation { get; set; }
+    public bool canBeFollowedByAgents { set { m_canBeFollowedByAgents = value; } }
+    public bool useSmallTeleportation { set { m_useSmallTeleportation = value; } }
 
     void Update()
     {

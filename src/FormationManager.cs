@@ -2,13 +2,13 @@ using UnityEngine;
 
 public class FormationManager : MonoBehaviour
 {
-    static FormationManager s_instance;
+    private static FormationManager m_instance;
 
-    public static FormationManager instance { get { return s_instance; } }
+    public static FormationManager instance => m_instance;
 
     void OnEnable()
     {
-        s_instance = this;
+        m_instance = this;
     }
 
     public Formation CreateFormation(int agentsCount, Vector3 position, bool useSmallTeleportation)

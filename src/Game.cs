@@ -6,7 +6,7 @@ public class Game : MonoBehaviour
     public static bool IN_MAIN_MENU;
     public static bool TUTORIAL_ENABLED;
 
-    static Game s_instance;
+    private static Game m_instance;
 
     [SerializeField]
     bool m_autoChangeDayNight = true;
@@ -19,12 +19,12 @@ public class Game : MonoBehaviour
     List<Agent> m_agents = new List<Agent>();
     List<WildAnimal> m_animals = new List<WildAnimal>();
 
-    public static Game instance { get { return s_instance; } }
+    public static Game instance => m_instance;
     public bool autoChangeDayNight { get { return m_autoChangeDayNight; } }
 
     void OnEnable()
     {
-        s_instance = this;
+        m_instance = this;
     }
 
     void Start()

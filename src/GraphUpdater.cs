@@ -13,8 +13,9 @@ public class GraphUpdater : MonoBehaviour
     Vector3 m_lastPosition;
     Vector3 m_lastSize;
     bool m_updated;
+    bool m_destroyOnUpdate;
 
-    public bool destroyOnUpdate { get; set; }
+    public bool destroyOnUpdate { get { return m_destroyOnUpdate; } set { m_destroyOnUpdate = value; } }
 
     public void UpdateGraph(Vector3 position, Vector3 size)
     {

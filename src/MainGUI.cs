@@ -2,20 +2,20 @@ using UnityEngine;
 
 public class MainGUI : MonoBehaviour
 {
-    static MainGUI s_instance;
+    private static MainGUI m_instance;
 
     [SerializeField]
     EnemyGUI m_enemyGUI = new EnemyGUI();
 
     BaseAgent m_unitInfoAgent;
 
-    public static MainGUI instance { get { return s_instance; } }
+    public static MainGUI instance => m_instance;
     public EnemyGUI enemyGUI { get { return m_enemyGUI; } }
     public BaseAgent unitInfoAgent { get { return m_unitInfoAgent; } }
 
     void OnEnable()
     {
-        s_instance = this;
+        m_instance = this;
     }
 
     public void ShowUnitInfoGUI(BaseAgent agent)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class Map : MonoBehaviour
 {
-    static Map s_instance;
+    private static Map m_instance;
 
     [SerializeField]
     List<MapCell> m_cells = new List<MapCell>();
@@ -16,13 +16,13 @@ public class Map : MonoBehaviour
 
     List<BaseBuilding> m_buildings = new List<BaseBuilding>();
 
-    public static Map instance { get { return s_instance; } }
+    public static Map instance => m_instance;
     public MapCell startCell { get { return m_startCell; } }
     public CapturedArea capturedArea { get { return m_capturedArea; } }
 
     void OnEnable()
     {
-        s_instance = this;
+        m_instance = this;
     }
 
     public void AddBuilding(BaseBuilding building)

@@ -2,16 +2,16 @@ using UnityEngine;
 
 public class MyCamera : MonoBehaviour
 {
-    static MyCamera s_instance;
+    private static MyCamera m_instance;
 
     [SerializeField]
     Camera m_camera;
 
-    public static MyCamera instance { get { return s_instance; } }
+    public static MyCamera instance => m_instance;
     public Camera camera { get { return m_camera; } }
 
     void OnEnable()
     {
-        s_instance = this;
+        m_instance = this;
     }
 }

@@ -1,6 +1,5 @@
 public enum ScheduleId
 {
-    NONE,
     DEAD,
     PUSHED_BACK,
     IDLE,

@@ -2,17 +2,17 @@ using UnityEngine;
 
 public class SunAndMoon : MonoBehaviour
 {
-    static SunAndMoon s_instance;
+    private static SunAndMoon m_instance;
 
     [SerializeField]
     bool m_isDay = true;
 
-    public static SunAndMoon instance { get { return s_instance; } }
+    public static SunAndMoon instance => m_instance;
     public bool isDay { get { return m_isDay; } }
 
     void OnEnable()
     {
-        s_instance = this;
+        m_instance = this;
     }
 
     public void SetDay(bool isDay)

@@ -2,16 +2,16 @@ using UnityEngine;
 
 public class TerrainEditor : MonoBehaviour
 {
-    static TerrainEditor s_instance;
+    private static TerrainEditor m_instance;
 
     [SerializeField]
     Terrain m_terrain;
 
-    public static TerrainEditor instance { get { return s_instance; } }
+    public static TerrainEditor instance => m_instance;
     public Terrain terrain { get { return m_terrain; } }
 
     void OnEnable()
     {
-        s_instance = this;
+        m_instance = this;
     }
 }

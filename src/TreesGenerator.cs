@@ -3,16 +3,16 @@ using System.Collections.Generic;
 
 public class TreesGenerator : MonoBehaviour
 {
-    static TreesGenerator s_instance;
+    private static TreesGenerator m_instance;
 
     [SerializeField]
     List<Tree2> m_trees = new List<Tree2>();
 
-    public static TreesGenerator instance { get { return s_instance; } }
+    public static TreesGenerator instance => m_instance;
 
     void OnEnable()
     {
-        s_instance = this;
+        m_instance = this;
     }
 
     public List<Tree2> GetTreesInRadius(Vector3 position, bool includeChopped, float radius)

@@ -2,16 +2,16 @@ using UnityEngine;
 
 public class TutorialGUI : MonoBehaviour
 {
-    static TutorialGUI s_instance;
+    private static TutorialGUI m_instance;
 
     TutorialStage m_stage;
 
-    public static TutorialGUI instance { get { return s_instance; } }
+    public static TutorialGUI instance => m_instance;
     public TutorialStage stage { get { return m_stage; } }
 
     void OnEnable()
     {
-        s_instance = this;
+        m_instance = this;
     }
 
     public void SetStage(TutorialStage stage)

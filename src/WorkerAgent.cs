@@ -12,13 +12,13 @@ public class WorkerAgent : Agent
     BaseBuilding m_workPlace;
     RecruitData m_recruitData;
     float m_trainingTime;
+    BaseBuilding m_builderTarget;
+    bool m_canContinueRangedAttack = true;
 
     public BaseBuilding workPlace { get { return m_workPlace; } }
     public RecruitData recruitData { get { return m_recruitData; } }
-    public BaseBuilding builderTarget { get; set; }
-    // Set by RecruitRangedAttack after each shot; nothing fires a second arrow per attack clip, so
-    // no check reads it yet.
-    public bool canContinueRangedAttack { get; set; } = true;
+    public BaseBuilding builderTarget { get { return m_builderTarget; } set { m_builderTarget = value; } }
+    public bool canContinueRangedAttack { set { m_canContinueRangedAttack = value; } }
     public bool selectFromWorkingPlace { get { return m_workPlace != null && m_workPlace.workers.Contains(this); } }
 
     public override void Init()

@@ -5,7 +5,7 @@ using Xunit;
 [Collection("Engine")]
 public class CombatTests
 {
-    public static void Run(float seconds, System.Func<bool> until = null)
+    internal static void Run(float seconds, System.Func<bool> until = null)
     {
         float end = Time.time + seconds;
         while (Time.time < end && (until == null || !until()))

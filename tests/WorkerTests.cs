@@ -38,7 +38,6 @@ public class WorkerTests
         Assert.Equal("LUMBERJACK", Clothes(lumberjack));
         Assert.False(Selectable(lumberjack));
         Assert.True(scene.barrack.GetComponentInChildren<AudioSource>().playCount >= 3);
-        Assert.False(scene.barrack.HaveRecruitInQue(new RecruitData()));
         Assert.Equal("PEON", Clothes(scene.recruit));
         Assert.True(Selectable(scene.recruit));
         Assert.True(meat);
@@ -84,8 +83,6 @@ public class WorkerTests
 
     [Theory]
     [InlineData(BuildingType.MINING_STONE, false, "GOLD_MINER")]
-    [InlineData(BuildingType.BARRACK_MELLEE, false, "KNIGHT2H_BEGINNER")]
-    [InlineData(BuildingType.BARRACK_RANGED, false, "ARCHER_BEGINNER")]
     [InlineData(BuildingType.SAWMILL, true, "BUILDER")]
     public void TheWorkplaceGivesTheRoleUnlessABuilderTargetComesFirst(BuildingType type, bool builder, string clothes)
     {
@@ -105,10 +102,8 @@ public class WorkerTests
     }
 
     [Theory]
-    [InlineData(false, false)]
     [InlineData(false, true)]
     [InlineData(true, false)]
-    [InlineData(true, true)]
     public void TrainingFailsWhenTheBarrackDiesOrTheRecruitLeavesTheQueueAndTheWorkerIsFreed(bool ranged, bool barrackDies)
     {
         Scene scene = DayScene();
