@@ -178,6 +178,9 @@ public partial class Scene
                 BaseWallSegment wall = Building<BaseWallSegment>("Wall " + index++, BuildingType.STONE_WALL, center, new Vector3(9f, 3f, 1f), 150f, rotation);
                 walls.Add(wall);
                 previous = WallPositions(wall, previous);
+                // A stair inside the town leads up to the side's walkway.
+                if (i == -1)
+                    astar.graphs[0].AddConnection(astar.graphs[0].GetNode(previous.position - side * 2f), previous.unitsGraphNode);
             }
         }
     }

@@ -41,6 +41,8 @@ public class CharacterWallPosition : MonoBehaviour
     void OnEnable()
     {
         OnWallPositionsManager.instance.AddPosition(this);
+        foreach (CharacterWallPosition other in m_connections)
+            Link(other);
     }
 
     void OnDisable()
@@ -50,11 +52,16 @@ public class CharacterWallPosition : MonoBehaviour
             ClearConnections();
     }
 
+    /// <summary>
+    /// The walkable node at the place, at its height; a place above the ground (a wall's top) gets
+    /// its own node, as the graph's scan of a walkable top would give it.
+    /// </summary>
     public void UpdateNode()
     {
-        NNConstraint constraint = NNConstraint.None;
+        NNConstraint constraint = NNConstraint.Default;
         constraint.graphMask = 1;
-        m_unitsGraphNode = AstarPath.active.GetNearest(position, constraint).node;
+        NNInfo nearest = AstarPath.active.GetNearest(position, constraint);
+        m_unitsGraphNode = Vector3.Distance(nearest.position, position) < 0.5f ? nearest.node : AstarPath.active.graphs[0].AddNode(position);
     }
 
     /// <summary>
@@ -66,8 +73,13 @@ public class CharacterWallPosition : MonoBehaviour
             return;
 
         m_connections.Add(other);
-        m_graphLinks.Add(other);
         Debug.Log(name + " joins " + other.name);
+        Link(other);
+    }
+
+    void Link(CharacterWallPosition other)
+    {
+        m_graphLinks.Add(other);
         AstarPath.active.graphs[0].AddConnection(unitsGraphNode, other.unitsGraphNode);
     }
 

@@ -220,10 +220,26 @@ public class CombatTests
         Agent archer = Game.instance.agents.Find(x => x.agentType == AgentType.ARCHER);
         Run(1f);
         archer.navAI.Teleport(new Vector3(archer.position.x, 0f, 5f));
+        Run(0.5f);
+        Assert.False(archer.HaveCondition(Conditions.PLAYER_UNIT_ON_WALLS));
 
-        Run(15f, () => archer.HaveCondition(Conditions.PLAYER_UNIT_ON_WALLS));
+        Run(30f, () => archer.HaveCondition(Conditions.PLAYER_UNIT_ON_WALLS));
 
-        Assert.True(archer.HaveCondition(Conditions.PLAYER_UNIT_ON_WALLS));
+        Assert.True(Vector3.Distance(archer.position, archer.finalTargetWallPosition.position) < 1f);
         Assert.False(archer.onWallPath.pathSet);
+    }
+
+    [Fact]
+    public void SoldierInTheTownWalksUpAndAlongTheWallToAFarPost()
+    {
+        Scene scene = QuietScene();
+        CharacterWallPosition post = scene.wallPositions[8];
+        Agent soldier = Object.Instantiate(scene.archerPrefab, new Vector3(-2f, 0f, 8f), Quaternion.identity).GetComponent<Agent>();
+        Engine.SetField(soldier, "m_finalTargetWallPosition", post);
+
+        Run(40f, () => soldier.HaveCondition(Conditions.PLAYER_UNIT_ON_WALLS));
+
+        Assert.True(Vector3.Distance(soldier.position, post.position) < 1f);
+        Assert.Empty(Engine.exceptions);
     }
 }

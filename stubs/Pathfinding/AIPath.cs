@@ -63,6 +63,8 @@ public class AIPath : MonoBehaviour
         if (p != null && (p == path || p.error || p.vectorPath.Count == 0)) return;
         if (p == null) GetComponent<Seeker>()?.CancelCurrentPathRequest();
         path = p; waypoint = 0; reachedEndOfPath = false;
+        // As the real AIPath, an agent already past the path's first point goes on from there instead of turning back.
+        if (p != null && Vector3.Dot(p.vectorPath[1] - p.vectorPath[0], transform.position - p.vectorPath[0]) > 0) waypoint = 1;
     }
 
     public void Teleport(Vector3 newPosition, bool clearPath = true)

@@ -1,4 +1,5 @@
 // Stand-in for the A* Pathfinding Project: grid graphs, nodes, nearest-node queries, areas and searches.
+// Besides its ground cells a graph holds nodes off the grid (walkable tops, as the real scan finds them), joined only by links.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -56,14 +57,14 @@ public class GridGraph
     public readonly int width, depth, graphIndex;
     public readonly float nodeSize;
     public readonly Vector3 center;
-    public readonly GraphNode[] nodes;
+    public readonly List<GraphNode> nodes;
     internal bool dirty = true;
     Vector3 origin => center - new Vector3(width * nodeSize / 2, 0, depth * nodeSize / 2);
 
     public GridGraph(int width, int depth, float nodeSize, Vector3 center, int graphIndex = 0)
     {
         this.width = width; this.depth = depth; this.nodeSize = nodeSize; this.center = center; this.graphIndex = graphIndex;
-        nodes = new GraphNode[width * depth];
+        nodes = new List<GraphNode>(new GraphNode[width * depth]);
         for (int z = 0; z < depth; z++)
             for (int x = 0; x < width; x++)
                 nodes[z * width + x] = new GraphNode
@@ -78,18 +79,26 @@ public class GridGraph
     public void SetWalkable(int x, int z, bool walkable) { var n = GetNode(x, z); if (n != null) n.Walkable = walkable; }
     public void SetWalkable(Vector3 position, bool walkable) { var n = GetNode(position); if (n != null) n.Walkable = walkable; }
     public void SetTag(int x, int z, uint tag) { var n = GetNode(x, z); if (n != null) n.Tag = tag; }
+
+    public GraphNode AddNode(Vector3 position)
+    {
+        var n = new GraphNode { x = -1, z = -1, NodeIndex = nodes.Count, graphIndex = graphIndex, graph = this, position = (Int3)position };
+        nodes.Add(n); dirty = true;
+        return n;
+    }
+
     public void AddConnection(GraphNode a, GraphNode b) { (a.links ??= new()).Add(b); (b.links ??= new()).Add(a); dirty = true; }
     public void RemoveConnection(GraphNode a, GraphNode b) { a.links?.Remove(b); b.links?.Remove(a); dirty = true; }
 
     public NNInfo GetNearest(Vector3 position, NNConstraint constraint)
     {
-        var best = GetNode(position); float bd = float.PositiveInfinity;
-        if (best == null || !constraint.Suitable(best))
-            foreach (var n in nodes)
-            {
-                float d = ((Vector3)n.position - position).sqrMagnitude;
-                if (d < bd && constraint.Suitable(n)) { bd = d; best = n; }
-            }
+        var best = GetNode(position);
+        float bd = best != null && constraint.Suitable(best) ? ((Vector3)best.position - position).sqrMagnitude : float.PositiveInfinity;
+        for (int i = bd < float.PositiveInfinity ? width * depth : 0; i < nodes.Count; i++)
+        {
+            float d = ((Vector3)nodes[i].position - position).sqrMagnitude;
+            if (d < bd && constraint.Suitable(nodes[i])) { bd = d; best = nodes[i]; }
+        }
         return best == null || !constraint.Suitable(best) ? default : new NNInfo(best, ClosestOnNode(best, position));
     }
 
@@ -104,7 +113,7 @@ public class GridGraph
     void Neighbours(GraphNode a, List<GraphNode> o)
     {
         o.Clear();
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; a.x >= 0 && i < 8; i++)
         {
             var b = GetNode(a.x + dx[i], a.z + dz[i]);
             if (b == null || !b.walkable || i >= 4 && !(W(a.x + dx[i], a.z) && W(a.x, a.z + dz[i]))) continue;
@@ -133,7 +142,7 @@ public class GridGraph
 
     internal float[] Search(GraphNode start, GraphNode goal, int tagMask, int[] penalties, out int[] from, out GraphNode closest)
     {
-        var g = new float[nodes.Length]; var done = new bool[nodes.Length]; from = new int[nodes.Length];
+        var g = new float[nodes.Count]; var done = new bool[nodes.Count]; from = new int[nodes.Count];
         Array.Fill(g, float.PositiveInfinity);
         var q = new PriorityQueue<GraphNode, float>(); var nb = new List<GraphNode>();
         g[start.NodeIndex] = 0; from[start.NodeIndex] = -1; q.Enqueue(start, H(start));
