@@ -273,7 +273,7 @@ public class Agent : BaseAgent
         }
 
         RemoveCondition(Conditions.PLAYER_UNIT_ON_WALLS);
-        if (m_onWallPath.pathSet || m_onWallPath.Find(OnWallPositionsManager.instance.GetClosestPosition(position), m_finalTargetWallPosition))
+        if (m_onWallPath.pathSet || m_onWallPath.Find(OnWallPositionsManager.instance.GetClosestPosition(position, m_finalTargetWallPosition.wallZoneID), m_finalTargetWallPosition))
             AddCondition(Conditions.HAVE_ON_WALL_PATH);
     }
 

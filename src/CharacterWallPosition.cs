@@ -18,13 +18,15 @@ public class CharacterWallPosition : MonoBehaviour
 
     GraphNode m_unitsGraphNode;
     List<CharacterWallPosition> m_graphLinks = new List<CharacterWallPosition>();
+    bool m_removeConnectionsOnDisable = true;
+    int m_wallZoneID;
 
     public BaseBuilding building { get { return m_building; } }
     public bool isOnTopOfTower { get { return m_isOnTopOfTower; } }
     public bool occupiedByTrebuchet { get { return m_occupiedByTrebuchet; } }
     public Vector3 position { get { return transform.position; } }
-    public bool removeConnectionsOnDisable { get; set; } = true;
-    public int wallZoneID { get; set; }
+    public bool removeConnectionsOnDisable { get { return m_removeConnectionsOnDisable; } set { m_removeConnectionsOnDisable = value; } }
+    public int wallZoneID { get { return m_wallZoneID; } set { m_wallZoneID = value; } }
     public List<CharacterWallPosition> connections { get { return m_connections; } }
     public Vector3 unitsGraphNodePosition { get { return (Vector3)unitsGraphNode.position; } }
 

@@ -6,15 +6,15 @@ using System.Collections.Generic;
 /// </summary>
 public class OnWallPositionsManager : MonoBehaviour
 {
-    static OnWallPositionsManager s_instance;
+    private static OnWallPositionsManager m_instance;
 
     List<CharacterWallPosition> m_positions = new List<CharacterWallPosition>();
 
-    public static OnWallPositionsManager instance { get { return s_instance; } }
+    public static OnWallPositionsManager instance => m_instance;
 
     void OnEnable()
     {
-        s_instance = this;
+        m_instance = this;
     }
 
     public void AddPosition(CharacterWallPosition position)
@@ -28,9 +28,9 @@ public class OnWallPositionsManager : MonoBehaviour
         m_positions.Remove(position);
     }
 
-    public CharacterWallPosition GetClosestPosition(Vector3 point)
+    public CharacterWallPosition GetClosestPosition(Vector3 point, int wallZoneID)
     {
-        return GetClosestPosition(m_positions, point);
+        return GetClosestPosition(m_positions.FindAll(x => x.wallZoneID == wallZoneID), point);
     }
 
     public static CharacterWallPosition GetClosestPosition(List<CharacterWallPosition> positions, Vector3 point)

@@ -230,11 +230,11 @@ public class CombatTests
     }
 
     [Fact]
-    public void SoldierInTheTownWalksUpAndAlongTheWallToAFarPost()
+    public void SoldierInTheTownWalksUpAndAlongTheWallToAPostOnTheFarSide()
     {
         Scene scene = QuietScene();
         CharacterWallPosition post = scene.wallPositions[8];
-        Agent soldier = Object.Instantiate(scene.archerPrefab, new Vector3(-2f, 0f, 8f), Quaternion.identity).GetComponent<Agent>();
+        Agent soldier = Object.Instantiate(scene.archerPrefab, new Vector3(-2f, 0f, -8f), Quaternion.identity).GetComponent<Agent>();
         Engine.SetField(soldier, "m_finalTargetWallPosition", post);
 
         Run(40f, () => soldier.HaveCondition(Conditions.PLAYER_UNIT_ON_WALLS));

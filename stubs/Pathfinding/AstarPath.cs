@@ -37,7 +37,6 @@ public class AstarPath : MonoBehaviour
         return best;
     }
 
-    public void FloodFill() { foreach (var g in graphs) { g.dirty = true; g.Flood(); } }
     public bool IsAnyGraphUpdateInProgress => work.Count > 0;
     public void AddWorkItem(System.Action<IWorkItemContext> action) => work.Add(action);
     public void AddWorkItem(System.Action action) => work.Add(_ => action());
@@ -69,6 +68,5 @@ namespace Pathfinding.RVO
     {
         public float agentTimeHorizon = 2, priority = 0.5f, radius = 0.5f;
         public int maxNeighbours = 10;
-        public bool locked;
     }
 }

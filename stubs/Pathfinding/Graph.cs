@@ -76,9 +76,7 @@ public class GridGraph
 
     public GraphNode GetNode(int x, int z) => x >= 0 && z >= 0 && x < width && z < depth ? nodes[z * width + x] : null;
     public GraphNode GetNode(Vector3 position) { var o = position - origin; return GetNode(Mathf.FloorToInt(o.x / nodeSize), Mathf.FloorToInt(o.z / nodeSize)); }
-    public void SetWalkable(int x, int z, bool walkable) { var n = GetNode(x, z); if (n != null) n.Walkable = walkable; }
     public void SetWalkable(Vector3 position, bool walkable) { var n = GetNode(position); if (n != null) n.Walkable = walkable; }
-    public void SetTag(int x, int z, uint tag) { var n = GetNode(x, z); if (n != null) n.Tag = tag; }
 
     public GraphNode AddNode(Vector3 position)
     {

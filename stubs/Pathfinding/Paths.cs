@@ -9,9 +9,7 @@ public delegate void OnPathDelegate(Path p);
 public class Path
 {
     public List<Vector3> vectorPath = new();
-    public List<GraphNode> path = new();
     public bool error { get; private set; }
-    public string errorLog = "";
     public Vector3 startPoint, endPoint;
     public OnPathDelegate callback;
     internal int graphMask = -1, tagMask = -1;
@@ -19,7 +17,7 @@ public class Path
     internal bool done;
     internal Seeker seeker;
 
-    internal void Fail(string message) { error = true; errorLog = message; }
+    internal void Fail() { error = true; }
     internal NNConstraint Constraint => new() { tags = tagMask };
     internal GridGraph Graph
     {
@@ -35,19 +33,19 @@ public class Path
     {
         var g = Graph; var c = Constraint;
         GraphNode s = g?.GetNearest(startPoint, c).node, e = g?.GetNearest(endPoint, c).node;
-        if (s == null || e == null) { Fail("No graph or no traversable node near the start or end point"); return; }
+        if (s == null || e == null) { Fail(); return; }
         g.Search(s, e, tagMask, penalties, out var from, out var best);
-        (vectorPath, path) = Build(g, from, best, endPoint);
+        vectorPath = Build(g, from, best, endPoint);
     }
 
-    internal (List<Vector3>, List<GraphNode>) Build(GridGraph g, int[] from, GraphNode end, Vector3 endPos)
+    internal List<Vector3> Build(GridGraph g, int[] from, GraphNode end, Vector3 endPos)
     {
         var nodes = g.Trace(from, end);
         var v = nodes.ConvertAll(n => (Vector3)n.position);
         v[0] = g.ClosestOnNode(nodes[0], startPoint);
         if (v.Count == 1) v.Add(default);
         v[^1] = g.ClosestOnNode(end, endPos);
-        return (v, nodes);
+        return v;
     }
 }
 
@@ -58,14 +56,13 @@ public class MultiTargetPath : Path
     public int chosenTarget = -1;
     public bool[] targetsFound;
     public List<Vector3>[] vectorPaths;
-    public List<GraphNode>[] nodePaths;
 
     internal override void Calculate()
     {
         int k = targetPoints.Length;
-        targetsFound = new bool[k]; vectorPaths = new List<Vector3>[k]; nodePaths = new List<GraphNode>[k];
+        targetsFound = new bool[k]; vectorPaths = new List<Vector3>[k];
         var g = Graph; var c = Constraint; var s = g?.GetNearest(startPoint, c).node;
-        if (s == null) { Fail("No graph or no traversable node near the start point"); return; }
+        if (s == null) { Fail(); return; }
         var d = g.Search(s, null, tagMask, penalties, out var from, out _);
         var ends = new GraphNode[k]; float best = float.PositiveInfinity;
         for (int i = 0; i < k; i++)
@@ -73,14 +70,14 @@ public class MultiTargetPath : Path
             var e = ends[i] = g.GetNearest(targetPoints[i], c).node;
             if (e != null && d[e.NodeIndex] < best) { best = d[e.NodeIndex]; chosenTarget = i; }
         }
-        if (chosenTarget < 0) { Fail("No target reachable"); return; }
+        if (chosenTarget < 0) { Fail(); return; }
         for (int i = 0; i < k; i++)
             if (i == chosenTarget || pathsForAll && ends[i] != null && d[ends[i].NodeIndex] < float.PositiveInfinity)
             {
                 targetsFound[i] = true;
-                (vectorPaths[i], nodePaths[i]) = Build(g, from, ends[i], targetPoints[i]);
+                vectorPaths[i] = Build(g, from, ends[i], targetPoints[i]);
             }
-        vectorPath = vectorPaths[chosenTarget]; path = nodePaths[chosenTarget]; endPoint = targetPoints[chosenTarget];
+        vectorPath = vectorPaths[chosenTarget]; endPoint = targetPoints[chosenTarget];
     }
 }
 
@@ -106,9 +103,7 @@ public class Seeker : MonoBehaviour
         return p;
     }
 
-    public bool IsDone() => current == null || current.done;
-    public Path GetCurrentPath() => current;
-    public void CancelCurrentPathRequest() { if (!IsDone()) { current.Fail("Canceled"); current.done = true; } }
+    public void CancelCurrentPathRequest() { if (current != null && !current.done) { current.Fail(); current.done = true; } }
 
     internal void Deliver(Path p)
     {
