@@ -180,7 +180,7 @@ public partial class Scene
                 previous = WallPositions(wall, previous);
                 // A stair inside the town leads up to the side's walkway.
                 if (i == -1)
-                    astar.graphs[0].AddConnection(astar.graphs[0].GetNode(previous.position - side * 2f), previous.unitsGraphNode);
+                    astar.graphs[0].AddConnection(astar.graphs[0].GetNode(previous.position - side * 1.5f), previous.unitsGraphNode);
             }
         }
     }

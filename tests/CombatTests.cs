@@ -233,7 +233,7 @@ public class CombatTests
     public void SoldierInTheTownWalksUpAndAlongTheWallToAPostOnTheFarSide()
     {
         Scene scene = QuietScene();
-        CharacterWallPosition post = scene.wallPositions[8];
+        CharacterWallPosition post = scene.wallPositions[35];
         Agent soldier = Object.Instantiate(scene.archerPrefab, new Vector3(-2f, 0f, -8f), Quaternion.identity).GetComponent<Agent>();
         Engine.SetField(soldier, "m_finalTargetWallPosition", post);
 
