@@ -542,8 +542,6 @@ public class Agent : BaseAgent
         if (m_targetSiege != null && !m_targetSiege.dead && (HaveCondition(Conditions.NEAR_SIEGE) || HaveCondition(Conditions.MOVE_NEAR_SIEGE)))
             m_targetSiege.RemoveHelperAgent(this);
         base.Die();
-        if (this is SiegeBase)
-            ((SiegeBase)this).KillHelperAgents();
     }
 
     public void GoToValhala()

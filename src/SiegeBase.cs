@@ -249,6 +249,7 @@ public class SiegeBase : Agent
         }
 
         base.Die();
+        KillHelperAgents();
 
         if (m_linkedAgentsFormation != null)
             m_linkedAgentsFormation.m_needDestroy = true;
