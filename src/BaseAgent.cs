@@ -92,13 +92,15 @@ public class BaseAgent : AliveObject, ISelectable
         m_seeker.traversableTags |= (1 << 5);
         m_rvo = GetComponent<RVOController>();
 
-        m_selectableObject = gameObject.AddComponent<SelectableObject>();
+        if (m_selectableObject == null)
+            m_selectableObject = gameObject.AddComponent<SelectableObject>();
 
         m_rvo.maxNeighbours = 6;
         m_rvo.agentTimeHorizon = 1f;
         m_rvo.enabled = false;
 
-        m_raycastModifier = gameObject.AddComponent<RaycastModifier>();
+        if (m_raycastModifier == null)
+            m_raycastModifier = gameObject.AddComponent<RaycastModifier>();
         m_raycastModifier.useGraphRaycasting = false;
         // The second assignment wins, so graph raycasting ends up on.
         m_raycastModifier.useGraphRaycasting = true;

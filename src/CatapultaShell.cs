@@ -55,7 +55,7 @@ public class CatapultaShell : Shell
             // flattened, normalised, then set to 1 so the knockback always has an upward part.
             Vector3 direction = agentPos - this.pos;
 
-            float distance = direction.magnitude;
+            float distance = Vector3.Distance(agentPos, explosionPos);
 
             direction.y = 0;
 
@@ -65,8 +65,8 @@ public class CatapultaShell : Shell
 
             damageData.SetPosition(explosionPos);
             damageData.SetDamageDirrection(direction);
-            // Damage falls off linearly with distance: with radius 4, an agent 1 unit away takes
-            // 0.75 of full damage and one at the edge takes about 0.
+            // Damage falls off linearly with distance from the impact point: with radius 4, an agent
+            // 1 unit away takes 0.75 of full damage and one at the edge takes about 0.
             damageData.SetDamageModifier(1 - distance / damageRadius);
 
             enemyAgent.TakeDamage(damageData);

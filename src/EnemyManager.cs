@@ -241,6 +241,7 @@ public class EnemyManager : MonoBehaviour
     {
         ++m_wave;
         m_currEndNightTime = 0.0f;
+        m_tempWave = false;
         ClearArmies();
         FindStartCell();
         FindDanger();
@@ -259,7 +260,7 @@ public class EnemyManager : MonoBehaviour
             angle = UnityEngine.Random.Range(0, 360);
             --num;
         }
-        while (Mathf.Abs(m_nextAttackAngle - angle) < 30.0 && num > 0);
+        while (Mathf.Abs(Mathf.DeltaAngle(m_nextAttackAngle, angle)) < 30.0 && num > 0);
         m_nextAttackAngle = angle;
         MainGUI.instance.enemyGUI.SetDirectionAngle(m_nextAttackAngle);
     }

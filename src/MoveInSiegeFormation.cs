@@ -35,6 +35,9 @@ public class MoveInSiegeFormation : MoveInFormation
             return TaskStatus.FAILED;
         }
         base.Update(baseAgent);
+        // The base move speeds up a lagging agent; at its place the agent keeps its siege's pace.
+        if (m_agent.navAI.remainingDistance <= 1f)
+            m_agent.SetMoveSpeed(m_agent.targetSiege.navAI.maxSpeed);
 
         return TaskStatus.NOT_COMPLETED;
     }

@@ -17,8 +17,9 @@ public class ResumeOnWallPath : BaseTask
     public override void Enter(BaseAgent baseAgent)
     {
         m_agent = (Agent) baseAgent;
-        // Dereferences finalTargetWallPosition before Update checks it for null.
-        m_agent.SetTargetPos(m_agent.finalTargetWallPosition.unitsGraphNodePosition, true);
+        // Without a final wall position Update fails the task.
+        if (m_agent.finalTargetWallPosition != null)
+            m_agent.SetTargetPos(m_agent.finalTargetWallPosition.unitsGraphNodePosition, true);
     }
 
     public override TaskStatus Update(BaseAgent baseAgent)

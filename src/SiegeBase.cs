@@ -264,7 +264,7 @@ public class SiegeBase : Agent
             rb.interpolation = RigidbodyInterpolation.Interpolate;
             // Each part gets a rigidbody and is pushed away from the centre with a little random
             // spread, so the siege breaks apart.
-            rb.AddForceAtPosition(Vector3.Normalize(obj.transform.position - transform.position + Random.insideUnitSphere * 0.25f) * m_partsPushForce, m_partsPushOffset);
+            rb.AddForceAtPosition(Vector3.Normalize(obj.transform.position - transform.position + Random.insideUnitSphere * 0.25f) * m_partsPushForce, obj.transform.TransformPoint(m_partsPushOffset));
         }
     }
     public void ReleaseAgents()

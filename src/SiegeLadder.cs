@@ -13,7 +13,7 @@ public class SiegeLadder : SiegeLadderBase
         base.RemoveHelperAgent(agent);
 
         // A ladder left without helpers away from a wall is destroyed by full-health damage.
-        if (!HaveCondition(Conditions.SIEGE_STAND_NEAR_WALL))
+        if (m_helperAgents.Count == 0 && !HaveCondition(Conditions.SIEGE_STAND_NEAR_WALL))
             TakeDamage(new DamageData((float)maxHealth));
     }
 

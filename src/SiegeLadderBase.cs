@@ -167,6 +167,8 @@ public class SiegeLadderBase : SiegeBase
         // The walkable graph is removed only if the ladder had reached a wall.
         if (HaveCondition(Conditions.SIEGE_STAND_NEAR_WALL))
             RebuildGraph(false, true);
+        else
+            Destroy(m_graphUpdater.gameObject);
 
 
         FreeBlockedPositionNearWall();

@@ -46,9 +46,9 @@ public class CatapultTests
         CatapultaShell shell = DropShell(scene, new Vector3(30f, 0.5f, 30f));
         Engine.Step(0.05f);
         MethodInfo onCollision = typeof(CatapultaShell).GetMethod("OnCollisionEnter", BindingFlags.NonPublic | BindingFlags.Instance);
+        Vector3 drop = shell.transform.position;
         onCollision.Invoke(shell, new object[] { new Collision { gameObject = scene.terrain.gameObject } });
 
-        Vector3 drop = new Vector3(30f, 0.5f, 30f);
         Assert.Equal(near.maxHealth - 30f * (1f - Vector3.Distance(near.position, drop) / 4f), near.health, 1);
         Assert.Equal(far.maxHealth - 30f * (1f - Vector3.Distance(far.position, drop) / 4f), far.health, 1);
         Assert.True(near.health < far.health);

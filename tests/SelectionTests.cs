@@ -25,6 +25,10 @@ public class SelectionTests
         Assert.False(marker.activeSelf);
         Assert.False(archer.selected);
 
+        archer.gameObject.SetActive(false);
+        archer.gameObject.SetActive(true);
+        Assert.Single(archer.GetComponents<SelectableObject>());
+
         scene.unbuiltRam.Select();
         Assert.True(scene.unbuiltRam.GetComponent<SelectableObject>().outlineShown);
         Assert.Equal(4f, scene.unbuiltRam.buildingTime);

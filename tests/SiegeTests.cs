@@ -85,7 +85,9 @@ public class SiegeTests
         CombatTests.Run(6f, () => Helpers().Count == 2);
 
         ladder.KillOneHelperAgent();
+        Assert.False(ladder.dead);
 
+        ladder.KillOneHelperAgent();
         Assert.True(ladder.dead);
     }
 
@@ -140,6 +142,8 @@ public class SiegeTests
         CombatTests.Run(5f, () => escorts.TrueForAll(x => x.HaveCondition(Conditions.MOVE_IN_FORMATION)));
         Assert.All(escorts, x => Assert.Equal(ram, x.linkedSiege));
         Assert.Equal(3, ram.linkedAgentCount);
+        CombatTests.Run(8f);
+        Assert.All(escorts, x => Assert.Equal(ram.navAI.maxSpeed, x.navAI.maxSpeed));
 
         CombatTests.Run(30f, () => ram.HaveCondition(Conditions.ENEMY_IN_ATTACK_RADIUS));
         Assert.All(escorts, x => Assert.Null(x.linkedSiege));

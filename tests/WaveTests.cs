@@ -58,6 +58,19 @@ public class WaveTests
     }
 
     [Fact]
+    public void NightAfterATemporaryWaveTakesItsOwnWaveDanger()
+    {
+        Scene scene = Scene.Build();
+        Engine.Step(0.05f);
+        scene.enemyManager.TrySpawnEnemy(50f, true);
+        CombatTests.Run(10f, () => scene.enemyManager.allArmiesSpawned);
+
+        scene.enemyManager.PrepareNextNight();
+
+        Assert.Equal(scene.enemyManager.GetWaveDanger(2), scene.enemyManager.waveDanger);
+    }
+
+    [Fact]
     public void WaveUsesOnlyRulesItsDangerAndFoundWallsAllow()
     {
         Scene scene = Scene.Build();
