@@ -77,7 +77,7 @@ public class EnemyManager : MonoBehaviour
 
     private void Start()
     {
-        Map.instance.capturedArea.onCaptureAreaIncreased += new CapturedArea.CaptureAreaIncreased(OnCaptureAreaIncreased);
+        Map.instance.capturedArea.onCaptureAreaIncreased += OnCaptureAreaIncreased;
     }
 
     private void OnCaptureAreaIncreased(MapCell cell)
@@ -209,7 +209,7 @@ public class EnemyManager : MonoBehaviour
         m_needUpdateStartCell = false;
         // If the current start cell's path length is unchanged, growing the area did not affect
         // it, so it is kept.
-        if (!(m_startCell == null) && m_startCellPathLen == m_startCell.GetComponent<PathToPlayerArea>().pathLength)
+        if (m_startCell != null && m_startCellPathLen == m_startCell.GetComponent<PathToPlayerArea>().pathLength)
             return;
         FindStartCell();
     }
@@ -251,16 +251,16 @@ public class EnemyManager : MonoBehaviour
 
     private void FindAngle()
     {
-        int num = 20;
+        int tries = 20;
         float angle;
         // Up to 20 tries to find an angle at least 30 degrees from the last one. After that the
         // last random angle is used anyway.
         do
         {
             angle = UnityEngine.Random.Range(0, 360);
-            --num;
+            --tries;
         }
-        while (Mathf.Abs(Mathf.DeltaAngle(m_nextAttackAngle, angle)) < 30.0 && num > 0);
+        while (Mathf.Abs(Mathf.DeltaAngle(m_nextAttackAngle, angle)) < 30f && tries > 0);
         m_nextAttackAngle = angle;
         MainGUI.instance.enemyGUI.SetDirectionAngle(m_nextAttackAngle);
     }
@@ -268,36 +268,35 @@ public class EnemyManager : MonoBehaviour
     private void FindDistance()
     {
         m_debugPoints.Clear();
-        MapCell mapCell1;
-        Vector3 vector3;
+        MapCell lastCell;
+        Vector3 targetPos;
         if (Map.instance.GetMainTarget() != null)
         {
-            vector3 = Map.instance.GetMainTarget().position;
-            mapCell1 = Map.instance.GetMainTarget().cell;
+            targetPos = Map.instance.GetMainTarget().position;
+            lastCell = Map.instance.GetMainTarget().cell;
         }
         else
         {
-            vector3 = Map.instance.startCell.massCenter;
-            mapCell1 = Map.instance.startCell;
+            targetPos = Map.instance.startCell.massCenter;
+            lastCell = Map.instance.startCell;
         }
-        Vector3 position = vector3;
-        MapCell cell = mapCell1;
-        MapCell mapCell2 = cell;
-        Vector3 vector31 = Quaternion.Euler(0f, -m_nextAttackAngle, 0f) * Vector3.right;
+        Vector3 position = targetPos;
+        MapCell cell = lastCell;
+        MapCell lastCapturedCell = cell;
+        Vector3 direction = Quaternion.Euler(0f, -m_nextAttackAngle, 0f) * Vector3.right;
         // Walks outward from the main target in steps of 4 units. It stops at the map edge or once
         // it gets more than 45 units past the last captured cell. The radius is the distance to
         // the last cell reached.
         while (true)
         {
-            position += vector31 * 4f;
+            position += direction * 4f;
             cell = Map.instance.GetCellFirstCheckNeighboursAndSelf(cell, position, false);
             if (cell != null)
             {
                 if (Map.instance.capturedArea.HaveCell(cell))
-                    mapCell2 = cell;
-                if (cell != null)
-                    mapCell1 = cell;
-                if (Vector3.Distance(mapCell2.position, cell.position) <= 45.0)
+                    lastCapturedCell = cell;
+                lastCell = cell;
+                if (Vector3.Distance(lastCapturedCell.position, cell.position) <= 45f)
                     m_debugPoints.Add(position);
                 else
                     break;
@@ -305,7 +304,7 @@ public class EnemyManager : MonoBehaviour
             else
                 break;
         }
-        m_radius = (mapCell1.position - vector3).magnitude;
+        m_radius = (lastCell.position - targetPos).magnitude;
         MainGUI.instance.enemyGUI.SetDistance(m_radius);
     }
 
@@ -333,23 +332,23 @@ public class EnemyManager : MonoBehaviour
         // exist either, the Random.Range index below fails on an empty list.
         if (areasWithDist.Count == 0)
         {
-            foreach (Component blockedCell in Map.instance.GetBlockedCells())
+            foreach (MapCell blockedCell in Map.instance.GetBlockedCells())
             {
-                PathToPlayerArea component = blockedCell.GetComponent<PathToPlayerArea>();
-                if (component.canBeEnemySpawner)
-                    areasWithDist.Add(component);
+                PathToPlayerArea area = blockedCell.GetComponent<PathToPlayerArea>();
+                if (area.canBeEnemySpawner)
+                    areasWithDist.Add(area);
             }
         }
-        int num = 20;
+        int tries = 20;
         MapCell mapCell;
         // Up to 20 draws to avoid reusing the previous start cell. With one candidate it is
         // reused.
         do
         {
             mapCell = areasWithDist[UnityEngine.Random.Range(0, areasWithDist.Count)].cell;
-            --num;
+            --tries;
         }
-        while (mapCell == m_startCell && num > 0);
+        while (mapCell == m_startCell && tries > 0);
         m_startCell = mapCell;
         m_startCellPathLen = m_startCell.GetComponent<PathToPlayerArea>().pathLength;
         Map.instance.ShowAttackTorches();
@@ -475,7 +474,7 @@ public class EnemyManager : MonoBehaviour
         for (int index = 0; index < forAttack.Count; ++index)
         {
             forAttack[index].CalculatePathToCell(m_startCell);
-            forAttack[index].onPathToChellFound += new PathToPlayerArea.OnPathToChellFound(OnPathToCellFound);
+            forAttack[index].onPathToChellFound += OnPathToCellFound;
             m_distToNeighborCell.Add(forAttack[index].GetComponent<MapCell>(), 0);
         }
         // No usable neighbour means no path callbacks will ever arrive, so everything spawns in
@@ -493,16 +492,16 @@ public class EnemyManager : MonoBehaviour
         List<WallCreator> neighbors = cell.neighbors;
         for (int index = 0; index < neighbors.Count; ++index)
         {
-            PathToPlayerArea component = neighbors[index].GetComponent<PathToPlayerArea>();
-            if (component.canBeEnemySpawner && component.pathLength >= maxDistToPlayerArea)
-                forAttack.Add(component);
+            PathToPlayerArea area = neighbors[index].GetComponent<PathToPlayerArea>();
+            if (area.canBeEnemySpawner && area.pathLength >= maxDistToPlayerArea)
+                forAttack.Add(area);
         }
         return forAttack;
     }
 
     private void OnPathToCellFound(List<MapCell> path)
     {
-        path[0].GetComponent<PathToPlayerArea>().onPathToChellFound -= new PathToPlayerArea.OnPathToChellFound(OnPathToCellFound);
+        path[0].GetComponent<PathToPlayerArea>().onPathToChellFound -= OnPathToCellFound;
         // A path includes its first cell, so Count - 1 is the step count. Only neighbours at
         // exactly 1 step are used in CreateEnemiesInSeveralCells.
         m_distToNeighborCell[path[0]] = path.Count - 1;
@@ -524,16 +523,15 @@ public class EnemyManager : MonoBehaviour
         }
         // At most one army per neighbour that sits one step from the start cell, plus the start
         // cell itself. The Max keeps the divisor at least 1 when NeedCell returns 0.
-        int dangerForAllCells = Mathf.Min(NeedCell(), mapCellList.Count + 1);
-        int dangerForAllCells1 = Mathf.Max(dangerForAllCells, 1);
-        AddArmyInCell(m_startCell, m_waveDanger / dangerForAllCells1);
+        int cellCount = Mathf.Max(Mathf.Min(NeedCell(), mapCellList.Count + 1), 1);
+        AddArmyInCell(m_startCell, m_waveDanger / cellCount);
         // Each neighbour is removed once picked, so no cell gets two armies; the Min above keeps
         // the count within the list size.
-        for (int index = 0; index < dangerForAllCells1 - 1; ++index)
+        for (int index = 0; index < cellCount - 1; ++index)
         {
-            int index1 = UnityEngine.Random.Range(0, mapCellList.Count);
-            AddArmyInCell(mapCellList[index1], m_waveDanger / dangerForAllCells1);
-            mapCellList.RemoveAt(index1);
+            int cellIndex = UnityEngine.Random.Range(0, mapCellList.Count);
+            AddArmyInCell(mapCellList[cellIndex], m_waveDanger / cellCount);
+            mapCellList.RemoveAt(cellIndex);
         }
         m_armies.ForEach(x => x.Create(0f, 0f));
         m_armiesCreated = true;
@@ -543,9 +541,9 @@ public class EnemyManager : MonoBehaviour
     {
         // One spawn cell per 3000 danger, rounded up and capped at 3. Danger 4500 needs 2 cells,
         // 10000 needs 3, and any danger of 0 or less gives 0.
-        int num = Mathf.CeilToInt(m_waveDanger / 3000f);
-        if (num <= 3)
-            return num;
+        int cells = Mathf.CeilToInt(m_waveDanger / 3000f);
+        if (cells <= 3)
+            return cells;
         return 3;
     }
 
@@ -564,7 +562,7 @@ public class EnemyManager : MonoBehaviour
     {
         // Returns a fresh copy so callers can change the line data without altering the shared
         // asset.
-        return UnityEngine.Object.Instantiate(m_linesData.Find(x => x.enemyType == type));
+        return Instantiate(m_linesData.Find(x => x.enemyType == type));
     }
 
     public List<EnemySpawnRules> GetRules(params AgentType[] types)
@@ -608,15 +606,15 @@ public class EnemyManager : MonoBehaviour
         {
             for (int index = 0; index < count; ++index)
             {
-                GameObject gameObject = UnityEngine.Object.Instantiate(agentPref);
-                gameObject.transform.position = m_spawnPos + HandyFunctions.RandomPosInCircleXZ(spawnCircleRadius);
+                GameObject agent = Instantiate(agentPref);
+                agent.transform.position = m_spawnPos + HandyFunctions.RandomPosInCircleXZ(spawnCircleRadius);
             }
         }
     }
 
     public Agent CreateAgent(AgentType type, Vector3 pos)
     {
-        return UnityEngine.Object.Instantiate(GetAgentPref(type), pos, new Quaternion()).GetComponent<Agent>();
+        return Instantiate(GetAgentPref(type), pos, new Quaternion()).GetComponent<Agent>();
     }
 
     private GameObject GetAgentPref(AgentType type)
@@ -653,8 +651,8 @@ public class EnemyManager : MonoBehaviour
     public float GetNightTime()
     {
         float nightTime = 30f;
-        foreach (Agent allEnemy in Game.instance.GetAllEnemies())
-            nightTime += GetRule(allEnemy.agentType).dangerCost / 15;
+        foreach (Agent enemy in Game.instance.GetAllEnemies())
+            nightTime += GetRule(enemy.agentType).dangerCost / 15;
         return nightTime;
     }
 
@@ -712,7 +710,7 @@ public class EnemyManager : MonoBehaviour
 
     private void OnDisable()
     {
-        Map.instance.capturedArea.onCaptureAreaIncreased -= new CapturedArea.CaptureAreaIncreased(OnCaptureAreaIncreased);
+        Map.instance.capturedArea.onCaptureAreaIncreased -= OnCaptureAreaIncreased;
     }
 
     public int maxEnemies => m_maxEnemies;

@@ -55,10 +55,10 @@ public class EnemySquad
     {
         // Width uses the row length, or the agent count when there are fewer agents than one row.
         // Depth counts rows, with a gap of distBetweenAgents between neighbouring agents or rows.
-        int num = m_agentsInLine;
+        int count = m_agentsInLine;
         if (agentsCount < agentsInLine)
-            num = agentsCount;
-        return new Vector2((num - 1) * m_army.data.distBetweenAgents + num * m_agentSize.x, (LineCount() - 1) * m_army.data.distBetweenAgents + LineCount() * m_agentSize.y);
+            count = agentsCount;
+        return new Vector2((count - 1) * m_army.data.distBetweenAgents + count * m_agentSize.x, (LineCount() - 1) * m_army.data.distBetweenAgents + LineCount() * m_agentSize.y);
     }
 
     public AgentType agentType => m_agentType;
