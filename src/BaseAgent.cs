@@ -673,7 +673,7 @@ public class BaseAgent : AliveObject, ISelectable
         // Workers chosen through their working place cannot be selected directly.
         if(this is WorkerAgent)
         {
-            WorkerAgent workerTemp = (WorkerAgent)(object)this;
+            WorkerAgent workerTemp = (WorkerAgent)this;
 
             result = !workerTemp.selectFromWorkingPlace;
         }

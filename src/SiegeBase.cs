@@ -227,7 +227,7 @@ public class SiegeBase : Agent
         {
             agent.godMode = false;
             // God mode is cleared first so full-health damage actually kills the helper.
-            agent.TakeDamage(new DamageData((float)agent.maxHealth));
+            agent.TakeDamage(new DamageData(agent.maxHealth));
         }
     }
     public void KillOneHelperAgent()
@@ -236,7 +236,7 @@ public class SiegeBase : Agent
         {
             Agent helper = m_helperAgents[0];
             helper.godMode = false;
-            helper.TakeDamage(new DamageData((float)helper.maxHealth));
+            helper.TakeDamage(new DamageData(helper.maxHealth));
         }
     }
 

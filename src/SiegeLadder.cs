@@ -14,7 +14,7 @@ public class SiegeLadder : SiegeLadderBase
 
         // A ladder left without helpers away from a wall is destroyed by full-health damage.
         if (m_helperAgents.Count == 0 && !HaveCondition(Conditions.SIEGE_STAND_NEAR_WALL))
-            TakeDamage(new DamageData((float)maxHealth));
+            TakeDamage(new DamageData(maxHealth));
     }
 
     public override NearBuildingPositionType nearBuildingPositionType { get { return NearBuildingPositionType.LADDER; } }
