@@ -373,11 +373,11 @@ public class Agent : BaseAgent
         ThinkOnNextFrame();
     }
 
-    public void SetNearBuildingPosition(NearBuildingPosition position)
+    public void SetNearBuildingPosition(NearBuildingPosition nearBuildingPosition)
     {
-        if (m_nearBuildingPosition != null && m_nearBuildingPosition != position)
+        if (m_nearBuildingPosition != null && m_nearBuildingPosition != nearBuildingPosition)
             m_nearBuildingPosition.RemoveAgent(this, false);
-        m_nearBuildingPosition = position;
+        m_nearBuildingPosition = nearBuildingPosition;
     }
 
     public void SetInsideBuilding(BaseBuilding building)

@@ -35,8 +35,8 @@ public class NodeLinkSiegeLadder : MonoBehaviour
         if (!gameObject.activeInHierarchy)
             return;
 
-        int queue = Game.instance.agents.FindAll(x => Vector3.Distance(x.position, transform.position) < m_queueRadius).Count;
-        SetLinked(queue <= m_maxQueueSize);
+        int queueSize = Game.instance.agents.FindAll(x => Vector3.Distance(x.position, transform.position) < m_queueRadius).Count;
+        SetLinked(queueSize <= m_maxQueueSize);
     }
 
     void SetLinked(bool linked)
